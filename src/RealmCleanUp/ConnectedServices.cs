@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using ManagedCommon.Utils.Tracing;
-using ManagedCommon.QBMetaData;
 
 namespace RealmMgmtManaged.RealmCleanUp
 {

@@ -13,6 +13,7 @@ namespace RealmMgmtManaged
         public bool canRMCreateRealm = true;
         public string url = "";
         public string source = "";
+        public string contextForROA = "";
 
         public RMOptions(bool ShowPreROA, bool ShowcancelMessage, bool showmessageforSomeoneelse, bool showRemindme, bool showCloseButton, string passedURL, string passedSource,bool userCreateRealm = true)
         {

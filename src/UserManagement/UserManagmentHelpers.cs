@@ -33,7 +33,7 @@ namespace RealmMgmtManaged.UserManagement
         public static string GetUserMgtServiceURL()
         {
             string serviceURL = GetQBEnvUserMgtServiceURL();
-            if (Helper.IsNullOrEmpty(serviceURL))
+            if (string.IsNullOrEmpty(serviceURL))
             {
                 serviceURL = GetValueFromDCEConfig(USERSMGT_SERVICE_URL, DEFAULT_USERMANAGMENT_SERVICE_URL);
             }

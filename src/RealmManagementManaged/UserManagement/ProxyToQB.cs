@@ -3,12 +3,8 @@ using System.IO;
 using System.Text;
 using System.Runtime.InteropServices;
 
-using ManagedCommon.Utils.IAM;
-using ManagedCommon.Utils.Event;
 
 using ManagedCommon.Utils.Tracing;
-using ManagedCommon.Utils.Regional.LegalEntityFieldsetLimit;
-using ManagedCommon.Utils.Security;
 using ROAHelper.Utils;
 
 namespace RealmMgmtManaged.UserManagement

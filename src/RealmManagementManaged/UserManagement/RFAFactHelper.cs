@@ -1,16 +1,8 @@
-using ManagedCommon.Utils.RealmConfig;
 using System;
 using System.Text;
 
 namespace RealmMgmtManaged.UserManagement
 {
-    public enum BIT_LIMIT
-    {
-        SINGLE = 1,
-        DOUBLE = 2,
-        TRIPLE = 3,
-
-    }
     class RFAFactHelper
     {
         static string     sRFAUserFactsForTracking = string.Empty;
@@ -54,7 +46,7 @@ namespace RealmMgmtManaged.UserManagement
 
         public static String ReadRFAUserFactsFromCFPrefs(String sFactDataKey = "RFA_USER_FACTS_DATA")
         {
-            StringBuilder sRFAUserFactsForTracking = new StringBuilder("");
+            StringBuilder sRFAUserFactsForTracking = new StringBuilder(NUM_OF_CHARS_RFA_USER_FACT_FLAG);
 
             NativeMethods.ReadPreferencesFromDB(sFactDataKey, sRFAUserFactsForTracking, false);
 

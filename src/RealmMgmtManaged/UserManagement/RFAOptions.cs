@@ -59,6 +59,7 @@ namespace RealmMgmtManaged.UserManagement
         public BusinessRole businessRole = BusinessRole.EMPLOYEE;
         public bool ShowEducationPopUp = true;
         public bool isAppShellWorkflow = false;
+        public string topBannerTextForAppshell = "", kbUserTextForAppShell = "", kbUserTextURLForAppShell = "";
 
         private RFAStatus status;
         public RFAStatus rfaStatus

@@ -5,6 +5,10 @@ namespace RealmMgmtManaged.UserManagement
         Validate1_0 = 1,
         Validate2_0 = 2
     }
+    public enum RFADialogType
+    {
+        IIA_Confirmation = 14
+    }
     public enum ValidateActionEnum
     {
         RFA_SEND_REQUEST,

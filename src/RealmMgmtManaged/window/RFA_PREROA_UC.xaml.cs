@@ -15,7 +15,7 @@ namespace RealmMgmtManaged.window
         private RFAOptions rfaOptions;
         private RMOptions rmOptions;
         private RoaStatus _roaStatus = RoaStatus.UkNown;
-        private RFAStatus _rfaStatus = RFAStatus.UKNOWN;
+        private RFAStatus _rfaStatus = RFAStatus.NONE;
         private string _userType = "";
         private WebBrowser _webBrowser;
         private CefSharp.Wpf.ChromiumWebBrowser _cefBrowser;
@@ -41,7 +41,7 @@ namespace RealmMgmtManaged.window
             try
             {
                 MainUCGrid.Children.Clear();
-                if (_rfaStatus == RFAStatus.UKNOWN)
+                if (_rfaStatus == RFAStatus.NONE)
                 {
                     if (RFAHelper.IsHydrated())
                     {
@@ -275,7 +275,7 @@ namespace RealmMgmtManaged.window
                 _userType = "Admin";
             }
 
-            if (rfaOptions.rfaStatus == RFAStatus.SUCCESS)
+            if (rfaOptions.rfaStatus == RFAStatus.NONE)
             {
                 result = true;
             }

@@ -2,17 +2,8 @@ using CefSharp;
 using CefSharp.Wpf;
 using ManagedCommon.Model;
 using ManagedConfigEngine;
-using ManagedConfigEngine.App;
-using ManagedRealm;
 using Newtonsoft.Json;
-using ProxyToRealm;
-using RealmMgmt.model;
-using RealmMgmt.window;
-using RealmMgmtManaged.controllers;
-using RealmMgmtManaged.user;
-using RealmMgmtManaged.util;
 using RealmMgmtManaged.UserManagement;
-using SetupControls;
 using SetUp.Utils;
 using System;
 using System.Data;
@@ -21,7 +12,6 @@ using System.Security.Permissions;
 using System.Windows;
 using System.Windows.Interop;
 using ManagedCommon.Utils;
-using Config;
 namespace RealmMgmtManaged.window
 {
     [ComVisible(true), PermissionSetAttribute(SecurityAction.Demand, Name = "FullTrust")]
@@ -710,7 +700,7 @@ namespace RealmMgmtManaged.window
         private void LogMessage(string message)
         {
             Helper.TrackLoginSync(message);
-            Tracing.TraceMessage.Info(message);
+            ManagedCommon.Utils.Tracing.TraceMessage.Info(message);
         }
 
         //PRE-ROA-RO-in-TE

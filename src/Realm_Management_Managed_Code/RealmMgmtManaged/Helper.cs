@@ -7,11 +7,9 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Security.Cryptography;
 using System.Text;
-using ManagedCommon.Crypto;
 using ManagedCommon;
 using ManagedCommon.Utils;
 using ROAHelper;
-using ManagedCommon.BrowserUtils;
 using RealmMgmtManaged.UserManagement;
 
 namespace RealmMgmtManaged
@@ -22,6 +20,7 @@ namespace RealmMgmtManaged
         public static bool isBackButtonHardBlockDisabled = true;
         public static bool IsEnableSomeOneElse = true;
         public static string SourceWorkflow = "";
+        public static string RMOptionsSourceWorkflow = "";
         public static bool ShowRFA = false;
         public static int noOfDaysUserHasSkipped = 0;
         public static bool IsLimitedSkipEnabledforAdmin = true;
@@ -1195,7 +1194,7 @@ namespace RealmMgmtManaged
 
             if (noOfDaysUserHasSkipped != -1)
             {
-                remainingSkipDays = Int32.Parse(OIIREALMMGMT.GetTotalSkipDays().ToString()) - noOfDaysUserHasSkipped;
+                remainingSkipDays = Int32.Parse(OIIREALMMGMT.GetTotalSkipDays(false).ToString()) - noOfDaysUserHasSkipped;
             }
             else
             {
@@ -1509,6 +1508,17 @@ namespace RealmMgmtManaged
                 ManagedCommon.Utils.Tracing.TraceMessage.Error("Exception while fetching E2E URL from QBEnvironment" + e);
             }
             return null;
+        }
+
+        //Gets the value from qbw.ini, else from DCE
+        public static string GetValuefromINIorDCE(string section, string key)
+        {
+            string value = RFADCEConfig.GetValueFromINI(section, key);
+            if (string.IsNullOrEmpty(value))
+            {
+                value = ManagedConfigEngine.ConfigEngine.Instance.GetValue(section, key);
+            }
+            return value;
         }
 
         /// <summary>

@@ -1768,6 +1768,7 @@ namespace RealmMgmtManaged.window
             TILL_ONELESSTHAN_MAXDAY = 0,
             ON_MAXDAY = 1,
             MAXDAYS_PLUS_MAXREMINDERCOUNT = 2,
+            IN_MIDDLE = MAXDAYS_PLUS_MAXREMINDERCOUNT,
             AFTER_MAXREMINDERCOUNT_HARDBLOCK = 3,
         }
         public enum EmailReminderUICodeCloseButtonFlow

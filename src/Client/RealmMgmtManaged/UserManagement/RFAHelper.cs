@@ -11,6 +11,7 @@ namespace RealmMgmtManaged.UserManagement
     {
         public static RFASubWorkflow subWorkFlow = RFASubWorkflow.RFA;
         public static string offeringRoleTextForUI = "";
+        public static string iiaAddedOfferingRoleTextForUI = "";
         public static string mmaEmail = "";
         public static RFAStatus RFA_STATUS = RFAStatus.NONE;
         public static SessionType sessionType = SessionType.UNKNOWN;

@@ -3,8 +3,6 @@ using ROAHelper.Model;
 using ROAHelper.Utils;
 using SetUp.QIM;
 using SetUp.Utils;
-using static RealmMgmtManaged.Help.Commons;
-using static RealmMgmtManaged.UserManagement.UserManagementConstants;
 using static RealmMgmtManaged.UserManagement.ProxyToQB;
 
 namespace RealmMgmtManaged

@@ -262,6 +262,8 @@ namespace RealmMgmtManaged
         
         [DllImport("FeaturesBridge.DLL", EntryPoint = "IsCRMConfigured")]
         public static extern bool IsCRMConfigured();
+        [DllImport("FeaturesBridge.DLL", EntryPoint = "IsWC3AppsConfigured")]
+        public static extern bool IsWC3AppsConfigured();
         [DllImport("FeaturesBridge.DLL", EntryPoint = "clearReloginDate")]
         public static extern bool clearReloginDate();
 
@@ -284,13 +286,13 @@ namespace RealmMgmtManaged
         public static extern void WritePreferencesToDB(
             [MarshalAs(UnmanagedType.LPStr)] string prefName,
             [MarshalAs(UnmanagedType.LPStr)] string prefValue,
-            bool bEncrypt);
+            bool bEncrypt = false);
 
         [DllImport("QBONLI32.DLL", EntryPoint = "ReadPreferencesFromDB")]
         public static extern void ReadPreferencesFromDB(
             [MarshalAs(UnmanagedType.LPStr)] string prefName,
             [MarshalAs(UnmanagedType.LPStr)] StringBuilder prefValue,
-            bool bEncrypt);
+            bool bEncrypt = false);
 
         [DllImport("FeaturesBridge.DLL", EntryPoint = "ReadDBPreference")]
         public static extern string ReadDBPreference(

@@ -7,16 +7,13 @@ namespace RealmMgmtManaged.UserManagement
 	using System.Net;
 	using System.Text;
 	using System.Windows;
-	using SetUp.QBFES;
 	using SetUp.QIM;
 	using ManagedConfigEngine;
 	using RealmMgmtManaged.window;
-	using IUSAuthServices;
 	using ROAHelper.Model;
 	using ROAHelper.Utils;
 	using ManagedCommon.Utils.Tracing;
 	using RealmMgmtManaged;
-	using ManagedConfigEngine.Datastore;
 	using ManagedCommon.QBEnvironment;
 
     public class APIHelper
@@ -213,7 +210,7 @@ namespace RealmMgmtManaged.UserManagement
         public static string GetRFAServiceURL()
         {
             string rfaServiceURL = GetQBEnvServiceURL("RFA_SERVICE_ENDPOINT");
-            if (Helper.IsNullOrEmpty(rfaServiceURL))
+            if (string.IsNullOrEmpty(rfaServiceURL))
             {
                 rfaServiceURL = RFADCEConfig.GetRFAServiceEndpoint();
             }
@@ -224,7 +221,7 @@ namespace RealmMgmtManaged.UserManagement
         {
             string validateApiservice = GetQBEnvServiceURL("RFA_VALIDATE_SERVICE_ENDPOINT");
 
-            if (Helper.IsNullOrEmpty(validateApiservice))
+            if (string.IsNullOrEmpty(validateApiservice))
             {
                 validateApiservice = RFADCEConfig.GetValidateAPIServiceEndpoint();
             }
@@ -517,7 +514,7 @@ namespace RealmMgmtManaged.UserManagement
 
                     offeringRoles.Add(offeringRole.roleId);
 
-                    if (Helper.IsNullOrEmpty(offeringRoleNamesBuilder.ToString()))
+                    if (string.IsNullOrEmpty(offeringRoleNamesBuilder.ToString()))
                     {
                         offeringRoleNamesBuilder.Append(offeringRole.roleDesc);
                     }
@@ -632,7 +629,7 @@ namespace RealmMgmtManaged.UserManagement
 
                 }
                 RFAHelper.TrackRFA(rfaOptions, isAdminUserFactString);
-                RFAHelper.FactTrackWhenRFAWorkFlowEnds(Helper.SourceWorkflow, RFAHelper.RFA_STATUS);
+                RFAHelper.FactTrackWhenRFAWorkFlowEnds(RealmMgmtManaged.Helper.SourceWorkflow, RFAHelper.RFA_STATUS);
             }
             catch (Exception e)
             {

@@ -36,7 +36,8 @@ namespace RealmMgmtManaged.UserManagement
         Payments_Limited_Admin,
         Payments_Full_Admin,
         Payroll_Processor,
-        Payroll_Manager
+        Payroll_Manager,
+        ANY_FROM_SPECIFIED
     }
 
     /// <summary>

@@ -1,7 +1,5 @@
 using System.Net;
 using System.Threading.Tasks;
-using static RealmMgmtManaged.Help.OIIConstants;
-using static RealmMgmtManaged.Help.Utils;
 using static RealmMgmtManaged.UserManagement.ProxyToQB;
 using System.Text;
 using RealmMgmtManaged.UserManagement;

@@ -12,7 +12,6 @@ using System.Text;
 using System.Runtime.Serialization;
 using ManagedConfigEngine;
 using static RealmMgmtManaged.UserManagement.ProxyToQB;
-using static RealmMgmtManaged.Help.OIIConstants;
 
 namespace RealmMgmtManaged.RealmCleanUp
 {

@@ -76,7 +76,7 @@ namespace RealmMgmtManaged.UserManagement
 
                 // Get the current valid user's roles from V3
                 UserManagementUtils.getConnectedUserOfferingRolesFromRealm(out usersList);
-                string connUserId = RealmMgmtManaged.SetUp.QIM.QBIdentityManager.Instance.GetUserAuthID();
+                string connUserId = SetUp.QIM.QBIdentityManager.Instance.GetUserAuthID();
 
 
                 foreach (RealmUsers users in usersList)

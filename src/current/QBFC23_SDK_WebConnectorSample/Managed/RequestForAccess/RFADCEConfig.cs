@@ -25,6 +25,7 @@ namespace RealmMgmtManaged.UserManagement
             {"RFA_MIN_SLIPSTREAM",                      "3"},
             {"RFA_PREROA_URL",                  "http://downloads.example/oii/RFA/RFAPreROA.html"},
             {"RFA_SUCCESS_URL",                  "http://downloads.example/oii/RFA/RFA_Success_Scaling.html"},
+            {"IIA_SUCCESS_URL",                  "http://downloads.example/oii/RFA/IIA_Success.html"},
             {"RFA_SERVICE_ENDPOINT",            "https://invite-api.example/v1/realm/requestForAccess"},
             {"RFA_VALIDATE_SERVICE_ENDPOINT",   "https://invite-api.example/v1/realm/rfa/validate"},
             {"RFA_IMPLICIT_INVITE_SHORT_TERM_FIX", "1"},
@@ -481,6 +482,20 @@ namespace RealmMgmtManaged.UserManagement
             catch (Exception ex)
             {
                 TraceMessage.Error("UserManagement.GetRFA_SUCCESS_URL Error: Message = " + ex.ToString());
+            }
+            return value;
+        }
+
+        public static string GetIIA_SUCCESS_URL()
+        {
+            string value = string.Empty;
+            try
+            {
+                GetRFA_DCE_GLOBAL_Value("IIA_SUCCESS_URL", ref value);
+            }
+            catch (Exception ex)
+            {
+                TraceMessage.Error("UserManagement.GetIIA_SUCCESS_URL Error: Message = " + ex.ToString());
             }
             return value;
         }
