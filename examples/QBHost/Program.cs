@@ -1,0 +1,39 @@
+// Plays QuickBooks Desktop for RealmMgmtManaged: takes the host file (QBHOST_FILE or --host FILE), calls the
+// component's public entry point for the job named on the command line and prints what comes back.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using RealmMgmtManaged;
+
+namespace QBHost
+{
+    public static class Program
+    {
+        public static int Main(string[] arguments)
+        {
+            List<string> args = new List<string>(arguments);
+            int host = args.IndexOf("--host");
+            if (host >= 0 && host + 1 < args.Count)
+            {
+                Environment.SetEnvironmentVariable("QBHOST_FILE", Path.GetFullPath(args[host + 1]));
+                args.RemoveRange(host, 2);
+            }
+            switch (args.Count > 0 ? args[0] : "")
+            {
+                case "need-prompt":
+                    Console.WriteLine("sign-in prompt (admin, no realm yet): " + Helper.DoWeNeedToShowPreroa());
+                    Console.WriteLine("RFA sign-in prompt (realm, Intuit session not hydrated): " + Helper.DoWeNeedToShowRFAPreroa());
+                    Console.WriteLine("company file has a realm: " + Helper.HasRealmID());
+                    return 0;
+                case "track-mma":
+                    Console.WriteLine("user facts before: " + Helper.ReadUserFactsDB());
+                    Helper.UpdateUserFactsTrackingMMA();
+                    Console.WriteLine("user facts after:  " + Helper.ReadUserFactsDB());
+                    return 0;
+                default:
+                    Console.Error.WriteLine("usage: QBHost.exe [--host FILE] JOB [ARGS]   (jobs: see README.md)");
+                    return 2;
+            }
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using RealmMgmtManaged.UserManagement;
+using Xunit;
+
+namespace RealmMgmtManaged.Tests
+{
+    public class FactsTrackingTests
+    {
+        private const string Admin = "[Company]\nRealmId=42\nMMAUserId=100\n[User]\nIsAdmin=1\n[Identity]\nAuthId=100\n";
+
+        [Fact]
+        public void UserFactsLandAtTheirPositionsAndPersistAcrossCalls()
+        {
+            using (TestHost host = new TestHost(Admin))
+            {
+                Helper.UpdateUserFactsTrackingMMA();
+                Helper.UpdateActiveMMARmgmtUserFlowFact("3");
+                Helper.UpdateUserFactsForTracking(Helper.OIIUserFactsFields.OII_FACTS_RELOGIN_SKIPPED, "12");
+                Helper.WriteUserFactsToDB();
+                RealmReClaim.UpdateHydratedNonHydratedUserFlowFact("2");
+
+                string facts = host.Get("UserPreferences", "OII_USER_FACTSDATA");
+                Assert.Equal("012" + new string('0', 11) + "23001" + new string('0', 21), facts);
+            }
+        }
+
+        [Fact]
+        public void CompanyFactsLandAtTheirPositionsInTheCompanyPreferences()
+        {
+            using (TestHost host = new TestHost(Admin))
+            {
+                Helper.UpdateFactsForTracking(Helper.OIIFactsFields.OII_FACTS_OII_REMAININGSKIP_DAYS, "7");
+                Helper.TrackWhenUserSawPREROA("AppShell : PayrollMTLAddressV2Plugin");
+
+                string facts = host.Get("CompanyPreferences", "OII_CF_FACTSDATA");
+                Assert.Equal("07", facts.Substring(5, 2));
+                Assert.Equal('1', facts[38]);
+            }
+        }
+
+        [Fact]
+        public void AnUnknownFieldOrSourceChangesNothing()
+        {
+            using (TestHost host = new TestHost(Admin + "[UserPreferences]\nOII_USER_FACTSDATA=0000000000000000000000000000000000000000\n[CompanyPreferences]\nOII_CF_FACTSDATA=000000000000000000000000000000000000000000000\n"))
+            {
+                Assert.False(Helper.UpdateUserFactsForTracking(Helper.OIIUserFactsFields.OII_FACTS_TSHEETS_WEBCONNECTOR_INTEGRATED, "1"));
+                Helper.WriteUserFactsToDB();
+                Helper.TrackWhenUserSawPREROA("SomewhereElse");
+
+                Assert.Equal("", Helper.GetFactsForTrackingString());
+
+                Assert.Equal(new string('0', 40), host.Get("UserPreferences", "OII_USER_FACTSDATA"));
+                Assert.Equal(new string('0', 45), host.Get("CompanyPreferences", "OII_CF_FACTSDATA"));
+            }
+        }
+    }
+}
