@@ -3,7 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using RealmMgmtManaged;
+using RealmMgmtManaged.UserManagement;
 
 namespace QBHost
 {
@@ -29,6 +31,30 @@ namespace QBHost
                     Console.WriteLine("user facts before: " + Helper.ReadUserFactsDB());
                     Helper.UpdateUserFactsTrackingMMA();
                     Console.WriteLine("user facts after:  " + Helper.ReadUserFactsDB());
+                    return 0;
+                case "add-user":
+                    string personaId;
+                    int statusCode;
+                    SybaseUserManaged user = new SybaseUserManaged
+                    {
+                        userEmail = args[1],
+                        prevSybaseRoles = new CompanyFileRole[0],
+                        currentSybaseRoles = args.Skip(2).Select(roleId => new CompanyFileRole { roleId = int.Parse(roleId) }).ToArray()
+                    };
+                    bool added = UserManagementUtils.addUserToCurrentRealm(user, out personaId, out statusCode);
+                    Console.WriteLine("added or updated: " + added + ", status code: " + statusCode + ", persona id: " + personaId);
+                    return added ? 0 : 1;
+                case "delete-user":
+                    bool deleted = UserManagementUtils.deleteUserFromCurrentRealm(args[1]);
+                    Console.WriteLine("removed: " + deleted);
+                    return deleted ? 0 : 1;
+                case "list-users":
+                    List<RealmUsers> users;
+                    UserManagementUtils.getConnectedUserOfferingRolesFromRealm(out users);
+                    foreach (RealmUsers realmUser in users)
+                    {
+                        Console.WriteLine(realmUser.userPersonaId + "  " + realmUser.userEmail + "  roles: " + string.Join(",", realmUser.userRoles ?? new string[0]));
+                    }
                     return 0;
                 default:
                     Console.Error.WriteLine("usage: QBHost.exe [--host FILE] JOB [ARGS]   (jobs: see README.md)");

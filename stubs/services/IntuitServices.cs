@@ -1,0 +1,213 @@
+// Stand-in for the Intuit web services that RealmMgmtManaged calls (user management, request for access,
+// e-mail, connected services, selective targeting). It listens on http://127.0.0.1:PORT/ and answers from a
+// realm directory loaded from a JSON file (realms, their users and roles, grants, connected offerings) and from
+// each request: who asks (the Authorization header the IUSHelper stand-in builds), in which realm, for what.
+// It keeps what it is sent in memory and prints it.
+//   mono IntuitServices.exe PORT REALM-DIRECTORY.json
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace IntuitServicesStandIn
+{
+    public class RealmDirectory
+    {
+        public List<Realm> realms = new List<Realm>();
+    }
+
+    public class Realm
+    {
+        public string realmId;
+        public List<RealmUser> users = new List<RealmUser>();
+    }
+
+    public class RealmUser
+    {
+        public string personaId;
+        public string authId;
+        public string email;
+        public string qbnRole;
+        public List<string> roles = new List<string>();
+    }
+
+    public class IntuitServices : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+
+        public readonly RealmDirectory Directory;
+        public int RequestCount;
+
+        public IntuitServices(int port, string realmDirectoryFile)
+        {
+            Directory = JsonConvert.DeserializeObject<RealmDirectory>(File.ReadAllText(realmDirectoryFile));
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        }
+
+        public static void Main(string[] args)
+        {
+            using (IntuitServices services = new IntuitServices(int.Parse(args[0]), args[1]))
+            {
+                services.Start();
+                Console.WriteLine("Intuit services stand-in listening on http://127.0.0.1:" + args[0] + "/");
+                Thread.Sleep(Timeout.Infinite);
+            }
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+
+        private void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(state => Answer(context));
+            }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            int status;
+            string reply;
+            lock (Directory)
+            {
+                RequestCount++;
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                try
+                {
+                    status = Route(context.Request, context.Request.Url.AbsolutePath.TrimEnd('/'), body, out reply);
+                }
+                catch (Exception e)
+                {
+                    status = 500;
+                    reply = Error(e.Message, 20);
+                }
+                Console.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " -> " + status + " " + reply);
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(reply);
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
+        private int Route(HttpListenerRequest request, string path, string body, out string reply)
+        {
+            reply = Error("Not found", 20);
+            if (path == "/v1/users" || path.StartsWith("/v1/users/"))
+            {
+                return Users(request, path, body, out reply);
+            }
+            return 404;
+        }
+
+        // The caller's auth id from "Intuit_IAM_Authentication intuit_authid=ID, intuit_token=RANDOM.EXPIRY", or null when the header is missing or the token has expired.
+        private static string Caller(HttpListenerRequest request)
+        {
+            Match header = Regex.Match(request.Headers["Authorization"] ?? "", @"intuit_authid=([^,\s]+),\s*intuit_token=\S*\.(\d+)$");
+            if (!header.Success || long.Parse(header.Groups[2].Value) < DateTimeOffset.UtcNow.ToUnixTimeSeconds())
+            {
+                return null;
+            }
+            return header.Groups[1].Value;
+        }
+
+        private Realm FindRealm(string realmId)
+        {
+            return Directory.realms.FirstOrDefault(realm => realm.realmId == realmId);
+        }
+
+        private static string Error(string message, int userManagementStatusCode)
+        {
+            return JsonConvert.SerializeObject(new { timestamp = DateTime.UtcNow.ToString("o"), message, userManagementStatusCode });
+        }
+
+        // GET lists the realm's users, POST adds a user or updates the roles of one already in it, DELETE /{personaId} removes one.
+        private int Users(HttpListenerRequest request, string path, string body, out string reply)
+        {
+            string caller = Caller(request);
+            Realm realm = FindRealm(request.Headers["intuit_realmid"]);
+            reply = Error("Unauthorized", 20);
+            if (caller == null)
+            {
+                return 401;
+            }
+            if (realm == null || !realm.users.Any(user => user.authId == caller))
+            {
+                reply = Error("The caller is not a user of the realm", 20);
+                return 403;
+            }
+            if (request.HttpMethod == "GET")
+            {
+                reply = JsonConvert.SerializeObject(new
+                {
+                    companyFileUsersResponse = new
+                    {
+                        companyFileUsers = realm.users.Select(user => new { userPersonaId = user.personaId, userAuthId = user.authId, userEmail = user.email, qbnRole = user.qbnRole, userRoles = user.roles, provisional = user.authId == null })
+                    }
+                });
+                return 200;
+            }
+            if (request.HttpMethod == "DELETE")
+            {
+                string personaId = path.Substring("/v1/users/".Length);
+                if (realm.users.RemoveAll(user => user.personaId == personaId) == 0)
+                {
+                    reply = Error("No user with persona id " + personaId, 20);
+                    return 404;
+                }
+                reply = "";
+                return 200;
+            }
+            JObject input = JObject.Parse(body);
+            string email = (string)input["userEmail"];
+            if (string.IsNullOrEmpty(email))
+            {
+                reply = Error("userEmail is required", 20);
+                return 400;
+            }
+            List<string> roles = (input.SelectToken("companyFileUserRoles.currentSybaseRoles") as JArray ?? new JArray()).Select(role => (string)role["roleId"]).ToList();
+            RealmUser existing = realm.users.FirstOrDefault(user => string.Equals(user.email, email, StringComparison.OrdinalIgnoreCase));
+            if (existing == null)
+            {
+                existing = new RealmUser { personaId = Guid.NewGuid().ToString("N").Substring(0, 12), email = email, roles = roles };
+                realm.users.Add(existing);
+                reply = JsonConvert.SerializeObject(new { personaId = existing.personaId, userUpdated = false });
+            }
+            else if (!existing.roles.OrderBy(role => role).SequenceEqual(roles.OrderBy(role => role)))
+            {
+                existing.roles = roles;
+                reply = JsonConvert.SerializeObject(new { personaId = existing.personaId, userUpdated = true });
+            }
+            else
+            {
+                reply = JsonConvert.SerializeObject(new { personaId = "", userUpdated = false });
+            }
+            return 200;
+        }
+    }
+}
