@@ -27,6 +27,12 @@ namespace QBHost
                     Console.WriteLine("RFA sign-in prompt (realm, Intuit session not hydrated): " + Helper.DoWeNeedToShowRFAPreroa());
                     Console.WriteLine("company file has a realm: " + Helper.HasRealmID());
                     return 0;
+                case "rfa-fileopen":
+                    Console.WriteLine("RFA flow launched at company-file open: " + RequestForAccessExecutor.LaunchRFAWorkflowFromCFOpen());
+                    return 0;
+                case "rfa-mycompany":
+                    Console.WriteLine("RFA status from My Company: " + RequestForAccessExecutor.LaunchRFAWorkflowFromMyCompany());
+                    return 0;
                 case "track-mma":
                     Console.WriteLine("user facts before: " + Helper.ReadUserFactsDB());
                     Helper.UpdateUserFactsTrackingMMA();

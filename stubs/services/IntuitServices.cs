@@ -20,12 +20,15 @@ namespace IntuitServicesStandIn
     public class RealmDirectory
     {
         public List<Realm> realms = new List<Realm>();
+        public Dictionary<string, string> roleDescriptions = new Dictionary<string, string>();
     }
 
     public class Realm
     {
         public string realmId;
+        public List<string> grants = new List<string>();
         public List<RealmUser> users = new List<RealmUser>();
+        public List<JObject> accessRequests = new List<JObject>();
     }
 
     public class RealmUser
@@ -34,6 +37,7 @@ namespace IntuitServicesStandIn
         public string authId;
         public string email;
         public string qbnRole;
+        public string businessRole = "EMPLOYEE";
         public List<string> roles = new List<string>();
     }
 
@@ -122,6 +126,10 @@ namespace IntuitServicesStandIn
             {
                 return Users(request, path, body, out reply);
             }
+            if (path == "/v1/realm/rfa/validate" || path == "/v1/realm/requestForAccess")
+            {
+                return RequestForAccess(request, path, JObject.Parse(body), out reply);
+            }
             return 404;
         }
 
@@ -144,6 +152,65 @@ namespace IntuitServicesStandIn
         private static string Error(string message, int userManagementStatusCode)
         {
             return JsonConvert.SerializeObject(new { timestamp = DateTime.UtcNow.ToString("o"), message, userManagementStatusCode });
+        }
+
+        private static string RFAError(int code, string message)
+        {
+            return JsonConvert.SerializeObject(new { code = code.ToString(), type = code == 401 ? "AUTHENTICATION" : "INVALID_REQUEST", message });
+        }
+
+        private object Role(string roleId)
+        {
+            string roleDesc;
+            return new { roleId, roleDesc = Directory.roleDescriptions.TryGetValue(roleId, out roleDesc) ? roleDesc : roleId };
+        }
+
+        // Validate: the caller's business role in the realm and the requested roles it lacks. Request for access: records the request and answers the primary admin's e-mail.
+        private int RequestForAccess(HttpListenerRequest request, string path, JObject input, out string reply)
+        {
+            string caller = Caller(request);
+            Realm realm = FindRealm((string)input["realmId"]);
+            List<string> requested = (input.SelectToken("webUserRoles.roleIdList") as JArray ?? new JArray()).Select(role => (string)role).ToList();
+            string requestedBusinessRole = (string)input["businessRole"] ?? "EMPLOYEE";
+            if (caller == null)
+            {
+                reply = RFAError(401, "UNAUTHORIZED");
+                return 401;
+            }
+            if (realm == null)
+            {
+                reply = RFAError(400, "REALM_NOT_FOUND");
+                return 400;
+            }
+            if (requested.Any(role => !realm.grants.Contains(role)))
+            {
+                reply = RFAError(400, "GRANTS_MISSING");
+                return 400;
+            }
+            RealmUser user = realm.users.FirstOrDefault(member => member.authId == caller);
+            if (path.EndsWith("/validate"))
+            {
+                string current = user == null ? "NOT_PART_OF_REALM" : user.businessRole;
+                List<string> missing = requested.Where(role => user == null || !user.roles.Contains(role)).ToList();
+                bool businessRoleMissing = user == null || (requestedBusinessRole == "CA" && current == "EMPLOYEE");
+                reply = JsonConvert.SerializeObject(new
+                {
+                    currentBusinessRole = current,
+                    rfarequired = current != "MMA" && (missing.Count > 0 || businessRoleMissing),
+                    requiredRoles = new { offeringRoles = missing.Select(Role), businessRole = businessRoleMissing ? Role(requestedBusinessRole) : null }
+                });
+                return 200;
+            }
+            RealmUser primaryAdmin = realm.users.FirstOrDefault(member => member.businessRole == "MMA");
+            if (primaryAdmin == null)
+            {
+                reply = RFAError(400, "NO_PRIMARY_ADMIN");
+                return 400;
+            }
+            input["requesterAuthId"] = caller;
+            realm.accessRequests.Add(input);
+            reply = JsonConvert.SerializeObject(new { message = primaryAdmin.email });
+            return 200;
         }
 
         // GET lists the realm's users, POST adds a user or updates the roles of one already in it, DELETE /{personaId} removes one.
