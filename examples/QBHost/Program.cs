@@ -4,7 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using QBHostStandIn;
 using RealmMgmtManaged;
+using RealmMgmtManaged.RealmCleanUp;
 using RealmMgmtManaged.UserManagement;
 
 namespace QBHost
@@ -33,6 +36,33 @@ namespace QBHost
                 case "rfa-mycompany":
                     Console.WriteLine("RFA status from My Company: " + RequestForAccessExecutor.LaunchRFAWorkflowFromMyCompany());
                     return 0;
+                case "email-admin":
+                    Console.WriteLine("e-mail to the admin: " + new EmailNotificationHelper().sendEmail(args[1], args[2], int.Parse(args[3])));
+                    return 0;
+                case "remind-mma":
+                    string before = ReminderCount();
+                    RealmReClaim.SendEmailRemindertoMMA(args[1]);
+                    for (int wait = 0; wait < 100 && ReminderCount() == before; wait++)
+                    {
+                        Thread.Sleep(100);
+                    }
+                    Console.WriteLine("reminders sent to the primary admin: " + ReminderCount());
+                    return 0;
+                case "connected-status":
+                    Console.WriteLine("realm connected (company file, then service): " + ConnectedServicesHelper.GetRealmConnectedStatus().Result);
+                    Console.WriteLine("realm connected (service): " + ConnectedServicesHelper.getConnectedServiceforRealm(HostFile.Get("Company", "RealmId")));
+                    return 0;
+                case "offerings":
+                    ConnectedServiceOfferings offerings = ConnectedServicesHelper.getConnectedServiceOfferingListforRealm(HostFile.Get("Company", "RealmId"));
+                    if (offerings != null)
+                    {
+                        Console.WriteLine("connected: " + offerings.isConnectedStatus);
+                        foreach (connectedOfferingIds offering in offerings.connectedOfferingIds ?? new connectedOfferingIds[0])
+                        {
+                            Console.WriteLine(offering.grantID + "  " + offering.displayName);
+                        }
+                    }
+                    return offerings != null ? 0 : 1;
                 case "track-mma":
                     Console.WriteLine("user facts before: " + Helper.ReadUserFactsDB());
                     Helper.UpdateUserFactsTrackingMMA();
@@ -66,6 +96,13 @@ namespace QBHost
                     Console.Error.WriteLine("usage: QBHost.exe [--host FILE] JOB [ARGS]   (jobs: see README.md)");
                     return 2;
             }
+        }
+
+        // The primary-admin reminder count: characters 12-13 of the user facts.
+        private static string ReminderCount()
+        {
+            string facts = Helper.ReadUserFactsDB();
+            return facts.Length >= 14 ? facts.Substring(12, 2) : "00";
         }
     }
 }

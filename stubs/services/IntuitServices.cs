@@ -12,6 +12,7 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -28,7 +29,9 @@ namespace IntuitServicesStandIn
         public string realmId;
         public List<string> grants = new List<string>();
         public List<RealmUser> users = new List<RealmUser>();
+        public List<JObject> connectedOfferings = new List<JObject>();
         public List<JObject> accessRequests = new List<JObject>();
+        public List<JObject> emails = new List<JObject>();
     }
 
     public class RealmUser
@@ -130,7 +133,75 @@ namespace IntuitServicesStandIn
             {
                 return RequestForAccess(request, path, JObject.Parse(body), out reply);
             }
+            if (path == "/v2/realms/timeStamp" || path == "/v2/realms/email" || path == "/v2/realms/connectedStatus")
+            {
+                return SimpleAuthServices(request, path, body, out reply);
+            }
+            if (path == "/v2/realm/offeringList")
+            {
+                return OfferingList(request, out reply);
+            }
             return 404;
+        }
+
+        // The services that take the simple-auth header "Intuit_APIKey intuit_apikey=KEY" instead of a user's token.
+        private int SimpleAuthServices(HttpListenerRequest request, string path, string body, out string reply)
+        {
+            if (!Regex.IsMatch(request.Headers["Authorization"] ?? "", @"^Intuit_APIKey intuit_apikey=\S+$"))
+            {
+                reply = Error("Unauthorized", 20);
+                return 401;
+            }
+            if (path.EndsWith("/timeStamp"))
+            {
+                reply = DateTime.Now.ToString("yyyy'-'MM'-'dd' 'HH':'mm':'ss-fff");
+                return 200;
+            }
+            JObject input = JObject.Parse(body);
+            Realm realm = FindRealm((string)input["realmId"]);
+            if (path.EndsWith("/connectedStatus"))
+            {
+                reply = realm == null ? Error("Realm not found", 20) : (realm.connectedOfferings.Count > 0 ? "true" : "false");
+                return realm == null ? 404 : 200;
+            }
+            string to = Payload((string)input["adminContent"]), from = Payload((string)input["userContent"]);
+            reply = "false";
+            if (realm != null && to != null && from != null)
+            {
+                JObject email = new JObject { { "to", to }, { "onBehalfOf", from }, { "templateId", input["templateId"] }, { "companyName", input["companyName"] }, { "realmId", realm.realmId } };
+                realm.emails.Add(email);
+                Console.WriteLine("E-MAIL " + email.ToString(Formatting.None));
+                reply = "true";
+            }
+            return 200;
+        }
+
+        // The e-mail address in a payload of the host stand-in's GetEncryptedPayloadToSendEmail: url-encoded base64 of "EMAIL|TIMESTAMP"; null when it cannot be read.
+        private static string Payload(string content)
+        {
+            try
+            {
+                string[] fields = Encoding.UTF8.GetString(Convert.FromBase64String(HttpUtility.UrlDecode(content ?? ""))).Split('|');
+                return fields.Length == 2 ? fields[0] : null;
+            }
+            catch (FormatException)
+            {
+                return null;
+            }
+        }
+
+        // The realm's connected offerings, for a signed-in user of the realm.
+        private int OfferingList(HttpListenerRequest request, out string reply)
+        {
+            string caller = Caller(request);
+            Realm realm = FindRealm(request.Headers["intuit_realmid"]);
+            if (caller == null || realm == null || !realm.users.Any(user => user.authId == caller))
+            {
+                reply = Error("Unauthorized", 20);
+                return caller == null ? 401 : 403;
+            }
+            reply = JsonConvert.SerializeObject(new { isConnectedStatus = realm.connectedOfferings.Count > 0 ? "true" : "false", connectedOfferingIds = realm.connectedOfferings });
+            return 200;
         }
 
         // The caller's auth id from "Intuit_IAM_Authentication intuit_authid=ID, intuit_token=RANDOM.EXPIRY", or null when the header is missing or the token has expired.
