@@ -63,6 +63,21 @@ namespace QBHost
                         }
                     }
                     return offerings != null ? 0 : 1;
+                case "selective-targeting":
+                    SelectiveTargetting.InitateSelectiveTargettingRequest();
+                    string maxSkipDays = "", showOII = "", companyGuid, backButton, cfOpenFrequency, userSkipCount, isCFUsage, isUserSkipCount;
+                    for (int wait = 0; wait < 100 && showOII == ""; wait++)
+                    {
+                        Thread.Sleep(100);
+                        SelectiveTargetting.selectiveTargetting(out maxSkipDays, out showOII, out companyGuid, out backButton, out cfOpenFrequency, out userSkipCount, out isCFUsage, out isUserSkipCount);
+                    }
+                    SelectiveTargetting.selectiveTargetting(out maxSkipDays, out showOII, out companyGuid, out backButton, out cfOpenFrequency, out userSkipCount, out isCFUsage, out isUserSkipCount);
+                    Console.WriteLine("company GUID: " + companyGuid + "\nshow OII: " + showOII + "\nmax skip days: " + maxSkipDays + "\nback button: " + backButton
+                        + "\nCF open frequency: " + cfOpenFrequency + "\nuser skip count: " + userSkipCount + "\nCF usage: " + isCFUsage + "\nuser skip count on: " + isUserSkipCount);
+                    return 0;
+                case "token-expiry":
+                    Console.WriteLine("days before the Intuit session signs out: " + ReLoginExpMgmtUtils.GetTokenExpiryTime());
+                    return 0;
                 case "track-mma":
                     Console.WriteLine("user facts before: " + Helper.ReadUserFactsDB());
                     Helper.UpdateUserFactsTrackingMMA();

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -22,6 +23,16 @@ namespace IntuitServicesStandIn
     {
         public List<Realm> realms = new List<Realm>();
         public Dictionary<string, string> roleDescriptions = new Dictionary<string, string>();
+        public Experiment experiment = new Experiment();
+    }
+
+    // The selective-targeting experiment: who qualifies, and the values of each variant (so, msd, cv, bk, cff, usc, iscff, isusc).
+    public class Experiment
+    {
+        public string id;
+        public int minVersion;
+        public List<string> skus = new List<string>();
+        public List<JObject> variants = new List<JObject>();
     }
 
     public class Realm
@@ -141,7 +152,31 @@ namespace IntuitServicesStandIn
             {
                 return OfferingList(request, out reply);
             }
+            Match assignment = Regex.Match(path, "^/api/v2/assignments/experiments/([^/]+)/users/([^/]+)$");
+            if (assignment.Success)
+            {
+                return Assign(assignment.Groups[1].Value, assignment.Groups[2].Value, JObject.Parse(body), out reply);
+            }
             return 404;
+        }
+
+        // Assigns a qualifying company file (QuickBooks version and SKU) to one variant of the experiment, the same one every time for its GUID.
+        private int Assign(string experimentId, string companyGuid, JObject input, out string reply)
+        {
+            Experiment experiment = Directory.experiment;
+            int version;
+            bool qualifies = experiment.id == experimentId && experiment.variants.Count > 0
+                && int.TryParse((string)input["qbdtmajorversion"], out version) && version >= experiment.minVersion
+                && experiment.skus.Contains((string)input["sku"] ?? "", StringComparer.OrdinalIgnoreCase);
+            if (!qualifies)
+            {
+                reply = Error("The company file is not part of experiment " + experimentId, 20);
+                return 404;
+            }
+            byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(companyGuid.ToLowerInvariant()));
+            JObject variant = experiment.variants[hash[0] % experiment.variants.Count];
+            reply = JsonConvert.SerializeObject(new { payload = variant.ToString(Formatting.None) });
+            return 200;
         }
 
         // The services that take the simple-auth header "Intuit_APIKey intuit_apikey=KEY" instead of a user's token.
