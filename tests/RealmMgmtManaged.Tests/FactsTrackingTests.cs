@@ -15,11 +15,12 @@ namespace RealmMgmtManaged.Tests
                 Helper.UpdateUserFactsTrackingMMA();
                 Helper.UpdateActiveMMARmgmtUserFlowFact("3");
                 Helper.UpdateUserFactsForTracking(Helper.OIIUserFactsFields.OII_FACTS_RELOGIN_SKIPPED, "12");
+                Helper.UpdateUserFactsForTracking(Helper.OIIUserFactsFields.OII_FACTS_TSHEETS_WEBCONNECTOR_INTEGRATED, "1");
                 Helper.WriteUserFactsToDB();
                 RealmReClaim.UpdateHydratedNonHydratedUserFlowFact("2");
 
                 string facts = host.Get("UserPreferences", "OII_USER_FACTSDATA");
-                Assert.Equal("012" + new string('0', 11) + "23001" + new string('0', 21), facts);
+                Assert.Equal("012" + new string('0', 11) + "230010010" + new string('0', 17), facts);
             }
         }
 
@@ -40,15 +41,13 @@ namespace RealmMgmtManaged.Tests
         [Fact]
         public void AnUnknownFieldOrSourceChangesNothing()
         {
-            using (TestHost host = new TestHost(Admin + "[UserPreferences]\nOII_USER_FACTSDATA=0000000000000000000000000000000000000000\n[CompanyPreferences]\nOII_CF_FACTSDATA=000000000000000000000000000000000000000000000\n"))
+            using (TestHost host = new TestHost(Admin + "[CompanyPreferences]\nOII_CF_FACTSDATA=000000000000000000000000000000000000000000000\n"))
             {
-                Assert.False(Helper.UpdateUserFactsForTracking(Helper.OIIUserFactsFields.OII_FACTS_TSHEETS_WEBCONNECTOR_INTEGRATED, "1"));
-                Helper.WriteUserFactsToDB();
+                Assert.False(Helper.UpdateFactsForTracking(Helper.OIIFactsFields.OII_FACTS_OII_NTTF));
+                Helper.WriteFactsToDB();
                 Helper.TrackWhenUserSawPREROA("SomewhereElse");
 
                 Assert.Equal("", Helper.GetFactsForTrackingString());
-
-                Assert.Equal(new string('0', 40), host.Get("UserPreferences", "OII_USER_FACTSDATA"));
                 Assert.Equal(new string('0', 45), host.Get("CompanyPreferences", "OII_CF_FACTSDATA"));
             }
         }

@@ -446,6 +446,11 @@ namespace RealmMgmtManaged
                         Helper.SetValuesInFactsString(20, value, Helper.NUM_OF_CHARS_OII_USER_FACT_FLAG, bIsUserFact);
                         break;
                     }
+                case OIIUserFactsFields.OII_FACTS_TSHEETS_WEBCONNECTOR_INTEGRATED:
+                    {
+                        Helper.SetValuesInFactsString(21, value, Helper.NUM_OF_CHARS_OII_USER_FACT_FLAG, bIsUserFact);
+                        break;
+                    }
                 case OIIUserFactsFields.OII_FACTS_USERSKIP_COUNT:
                     {
                         Helper.SetValuesInFactsString(22, value, Helper.NUM_OF_CHARS_OII_USER_FACT_FLAG, bIsUserFact);

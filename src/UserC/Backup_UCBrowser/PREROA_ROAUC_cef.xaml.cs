@@ -225,6 +225,11 @@ namespace RealmMgmtManaged.window
         {
             InitializeComponent();
             Helper.CheckIfCefBrowserIsEnabled();
+            if (Helper.isCefBrowserEnabled)
+            {
+                jsClass = new RealmMgtCefBrowser(this);
+                jsClass.InitCef("RM_PreROA");
+            }
 
 
             IPPLoginUserCon.SetRemindMeLoginMode(options.source);
