@@ -74,13 +74,13 @@ namespace RealmMgmtManaged.Tests
         }
 
         [Fact]
-        public void TellsWhetherTheRealmHasConnectedServicesAndWhich()
+        public async System.Threading.Tasks.Task TellsWhetherTheRealmHasConnectedServicesAndWhich()
         {
             using (TestServices services = new TestServices(Directory))
             {
                 using (new TestHost(HostFile(services)))
                 {
-                    Assert.True(ConnectedServicesHelper.GetRealmConnectedStatus().Result);
+                    Assert.True(await ConnectedServicesHelper.GetRealmConnectedStatus());
                     Assert.Equal(ConnectedRealmStatus.CONNECTED, ConnectedServicesHelper.getConnectedServiceforRealm("42"));
                     Assert.Equal(ConnectedRealmStatus.UNCONNECTED, ConnectedServicesHelper.getConnectedServiceforRealm("43"));
                     ConnectedServiceOfferings offerings = ConnectedServicesHelper.getConnectedServiceOfferingListforRealm("42");
@@ -89,21 +89,21 @@ namespace RealmMgmtManaged.Tests
                 }
                 using (new TestHost(HostFile(services, "43")))
                 {
-                    Assert.False(ConnectedServicesHelper.GetRealmConnectedStatus().Result);
+                    Assert.False(await ConnectedServicesHelper.GetRealmConnectedStatus());
                 }
                 int asked = services.Services.RequestCount;
                 using (new TestHost(HostFile(services, "43", more: "[Company]\nCRM=1\n")))
                 {
-                    Assert.True(ConnectedServicesHelper.GetRealmConnectedStatus().Result);
+                    Assert.True(await ConnectedServicesHelper.GetRealmConnectedStatus());
                     Assert.Equal(asked, services.Services.RequestCount);
                 }
                 using (new TestHost(HostFile(services, "43", more: "[Company]\nCRM=1\n[DCE:REALMCLEANUP]\nCONNECTED_DB_CHECK=0\n")))
                 {
-                    Assert.False(ConnectedServicesHelper.GetRealmConnectedStatus().Result);
+                    Assert.False(await ConnectedServicesHelper.GetRealmConnectedStatus());
                 }
                 using (new TestHost(HostFile(services, "43").Replace(services.Url(""), "http://127.0.0.1:" + TestServices.FreePort())))
                 {
-                    Assert.True(ConnectedServicesHelper.GetRealmConnectedStatus().Result);
+                    Assert.True(await ConnectedServicesHelper.GetRealmConnectedStatus());
                 }
             }
         }

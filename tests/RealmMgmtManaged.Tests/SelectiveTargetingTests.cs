@@ -54,11 +54,11 @@ namespace RealmMgmtManaged.Tests
         }
 
         [Fact]
-        public void KeepsNothingWhenTheServiceCannotBeReached()
+        public async System.Threading.Tasks.Task KeepsNothingWhenTheServiceCannotBeReached()
         {
             using (TestHost host = new TestHost(HostFile("http://127.0.0.1:" + TestServices.FreePort() + "/users/")))
             {
-                SelectiveTargetting.selectiveTargettingrequest().Wait();
+                await SelectiveTargetting.selectiveTargettingrequest();
                 Assert.False(File.Exists(Path.Combine(host.Folder, "SelectiveTargeting.txt")));
             }
         }
