@@ -157,6 +157,11 @@ namespace RealmMgmtManaged.Tests
                     Assert.Equal(new string('0', 15) + "111" + new string('0', 22), host.Get("CompanyPreferences", "RFA_USER_FACTS_DATA"));
                     Assert.DoesNotContain("PresentationFramework", host.Log);
                 }
+                using (TestHost host = new TestHost(HostFile(services, "", admin: false, more: nonAdmin.Replace("RFAOccurrenceOnCFOpen=1", "RFAOccurrenceOnCFOpen=0"))))
+                {
+                    RequestForAccessExecutor.LaunchRFAWorkflowFromCFOpen();
+                    Assert.DoesNotContain("PresentationFramework", host.Log);
+                }
                 using (TestHost host = new TestHost(HostFile(services, "", admin: false, more: nonAdmin)))
                 {
                     RequestForAccessExecutor.LaunchRFAWorkflowFromCFOpen();
