@@ -68,6 +68,7 @@ namespace RealmMgmtManaged.window
                         hBrowser = userMgtInviteSuccessForm.CefBrowserUC.GetBrowser();
                         break;
                     case "RFA_PreROA":
+                        hBrowser = preroa_roauc.CefBrowserUC.GetBrowser();
                         break;
                     default:
                         TraceMessage.Error("Unknown module in CEF PreROA: " + strWorkflow);

@@ -479,7 +479,10 @@ namespace RealmMgmtManaged.window
                 {
                     RFAHelper.FactTrackWhenUserViewedRFAROA(Helper.SourceWorkflow);
                 }
-                preroa_roauc.LoginWindow();
+                preroa_roauc.Dispatcher.Invoke((Action)delegate ()
+                {
+                    preroa_roauc.LoginWindow();
+                });
             }
             catch (Exception e)
             {

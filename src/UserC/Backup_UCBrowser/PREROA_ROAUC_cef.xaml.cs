@@ -228,7 +228,7 @@ namespace RealmMgmtManaged.window
             if (Helper.isCefBrowserEnabled)
             {
                 jsClass = new RealmMgtCefBrowser(this);
-                jsClass.InitCef("RM_PreROA");
+                jsClass.InitCef("RFA_PreROA");
             }
 
 

@@ -159,6 +159,15 @@ namespace RealmMgmtManaged.window
                     }
                 }
             }
+            else
+            {
+                TraceMessage.Info("SetTheBrowser(): Realm not connected, find out URL for web browser");
+                RFAV3_WINDOW_PATH_STRING = Helper.GetConfigValuefromQBEnvironment(Helper.RFA_V3_UNCONNECTED_URL);
+                if (string.IsNullOrEmpty(RFAV3_WINDOW_PATH_STRING))
+                {
+                    RFAV3_WINDOW_PATH_STRING = UserManagement.RFADCEConfig.GetRFAScreenUnConnectedV3URL();
+                }
+            }
         
             RFAWebBrowser.webBrowser.ObjectForScripting = new scriptObjects(this);
             RFAWebBrowser.webBrowser.Navigate(RFAV3_WINDOW_PATH_STRING);
