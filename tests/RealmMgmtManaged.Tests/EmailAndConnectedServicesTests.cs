@@ -85,7 +85,7 @@ namespace RealmMgmtManaged.Tests
                     Assert.Equal(ConnectedRealmStatus.UNCONNECTED, ConnectedServicesHelper.getConnectedServiceforRealm("43"));
                     ConnectedServiceOfferings offerings = ConnectedServicesHelper.getConnectedServiceOfferingListforRealm("42");
                     Assert.Equal("true", offerings.isConnectedStatus);
-                    Assert.Equal("intuit.qbshared.tsheets/time", offerings.connectedOfferingIds.Single().grantID + "/" + offerings.connectedOfferingIds.Single().featureSet.Single().code);
+                    Assert.Equal("Intuit.qbshared.tsheets/TIME", offerings.connectedOfferingIds.Single().grantID + "/" + offerings.connectedOfferingIds.Single().featureSet.Single().code);
                 }
                 using (new TestHost(HostFile(services, "43")))
                 {

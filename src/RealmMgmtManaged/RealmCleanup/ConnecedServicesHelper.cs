@@ -59,8 +59,10 @@ namespace RealmMgmtManaged.RealmCleanUp
                     httpWebRequest.ContentType = "application/json";
                     httpWebRequest.Headers.Add("intuit_tid", intuit_tid);
                     httpWebRequest.Headers.Add("Authorization", simpleAuthToken);
-                    Stream stream = await httpWebRequest.GetRequestStreamAsync();
-                    stream.Write(byteStream, 0, byteStream.Length);
+                    using (Stream stream = await httpWebRequest.GetRequestStreamAsync())
+                    {
+                        stream.Write(byteStream, 0, byteStream.Length);
+                    }
 
                     using (WebResponse webResponse = httpWebRequest.GetResponse())
                     {
@@ -128,7 +130,10 @@ namespace RealmMgmtManaged.RealmCleanUp
                     httpWebRequest.ContentType = "application/json";
                     httpWebRequest.Headers.Add("intuit_tid", intuit_tid);
                     httpWebRequest.Headers.Add("Authorization", simpleAuthToken);
-                    httpWebRequest.GetRequestStream().Write(byteStream, 0, byteStream.Length);
+                    using (Stream stream = httpWebRequest.GetRequestStream())
+                    {
+                        stream.Write(byteStream, 0, byteStream.Length);
+                    }
                     using (WebResponse webResponse = httpWebRequest.GetResponse())
                     {
                         string connectedServiceResponse = null;
@@ -201,14 +206,17 @@ namespace RealmMgmtManaged.RealmCleanUp
 
                 httpWebRequest.ContentType = "application/json";
                 httpWebRequest.ContentLength = byteStream.Length;
-                httpWebRequest.GetRequestStream().Write(byteStream, 0, byteStream.Length);
+                using (Stream stream = httpWebRequest.GetRequestStream())
+                {
+                    stream.Write(byteStream, 0, byteStream.Length);
+                }
 
                 using (WebResponse webResponse = httpWebRequest.GetResponse())
                 {
                     string offeringListOfRealmResponse = null;
                     using (StreamReader offeringListReader = new StreamReader(webResponse.GetResponseStream()))
                     {
-                        offeringListOfRealmResponse = offeringListReader.ReadToEnd().ToLower();
+                        offeringListOfRealmResponse = offeringListReader.ReadToEnd();
                         if (((HttpWebResponse)webResponse).StatusCode == HttpStatusCode.OK)
                         {
                             offearingsObject = UserManagmentHelpers.FromJSON<ConnectedServiceOfferings>(offeringListOfRealmResponse);
@@ -292,6 +300,7 @@ namespace RealmMgmtManaged.RealmCleanUp
             catch (Exception ex)
             {
                 TraceMessage.Error("GetValueFromDCEConfig Error:" + ex.Message + ": in Reading " + key + " URL Value from DCE");
+                value = defaultValue;
             }
 
             return value;
@@ -367,7 +376,7 @@ namespace RealmMgmtManaged.RealmCleanUp
             }
             catch (Exception)
             {
-                return connectedOfferingDBStatus;
+                return connectedServiceForRealmStatus;
             }
 
             return connectedOfferingDBStatus;

@@ -61,8 +61,10 @@ namespace RealmMgmtManaged.RealmCleanUp
                 httpWebRequest.ContentType = "application/json";
                 httpWebRequest.Headers.Add("intuit_tid", intuit_tid);
                 httpWebRequest.Headers.Add("Authorization", simpleAuthToken);
-                System.IO.Stream stream = await httpWebRequest.GetRequestStreamAsync();
-                stream.Write(byteStream, 0, byteStream.Length);
+                using (System.IO.Stream stream = await httpWebRequest.GetRequestStreamAsync())
+                {
+                    stream.Write(byteStream, 0, byteStream.Length);
+                }
                 using (WebResponse response = (HttpWebResponse)httpWebRequest.GetResponse())
                 {
                     String responseValueString = null;
@@ -125,7 +127,10 @@ namespace RealmMgmtManaged.RealmCleanUp
                 httpWebRequest.ContentType = "application/json";
                 httpWebRequest.Headers.Add("intuit_tid", intuit_tid);
                 httpWebRequest.Headers.Add("Authorization", simpleAuthToken);
-                httpWebRequest.GetRequestStream().Write(byteStream, 0, byteStream.Length);
+                using (System.IO.Stream stream = httpWebRequest.GetRequestStream())
+                {
+                    stream.Write(byteStream, 0, byteStream.Length);
+                }
                 using (WebResponse response = httpWebRequest.GetResponse())
                 {
                     String responseValueString = null;
@@ -206,14 +211,17 @@ namespace RealmMgmtManaged.RealmCleanUp
                 httpWebRequest.Headers.Add("intuit_tid", offeringIntuitTID);
                 httpWebRequest.ContentType = "application/json";
                 httpWebRequest.ContentLength = byteStream.Length;
-                httpWebRequest.GetRequestStream().Write(byteStream, 0, byteStream.Length);
+                using (System.IO.Stream stream = httpWebRequest.GetRequestStream())
+                {
+                    stream.Write(byteStream, 0, byteStream.Length);
+                }
                 using (WebResponse response = httpWebRequest.GetResponse())
                 {
                     string responseValueString = null;
                     using (var reader = new System.IO.StreamReader(response.GetResponseStream()))
                     {
 
-                        responseValueString = reader.ReadToEnd().ToLower();
+                        responseValueString = reader.ReadToEnd();
                         HttpWebResponse httpWebResponse = (HttpWebResponse)response;
                         if (httpWebResponse.StatusCode == HttpStatusCode.OK)
                         {
@@ -278,6 +286,7 @@ namespace RealmMgmtManaged.RealmCleanUp
             catch (Exception ex)
             {
                 TraceMessage.Error("GetValueFromDCEConfig Error:" + ex.Message + ": in Reading " + key + " URL Value from DCE");
+                url = defaultValue;
             }
 
             return url;
@@ -331,7 +340,7 @@ namespace RealmMgmtManaged.RealmCleanUp
             }
             catch (Exception)
             {
-                return connectedOfferingDBStatus;
+                return serviceActivatedInRealm;
             }
             LogMessage("RealmManagment::ConnectedServicesHelper: GetRealmConnectedStatus=" + connectedOfferingDBStatus.ToString());
             return connectedOfferingDBStatus;

@@ -58,7 +58,7 @@ namespace RealmMgmtManaged.RealmCleanUp
             try
             {
                 string body = GetRealmBackUpRequestBody();
-                ASCIIEncoding encoding = new ASCIIEncoding();
+                UTF8Encoding encoding = new UTF8Encoding();
                 byte[] byteStream = encoding.GetBytes(body);
                 var iamRequestOptions = new ROAHelper.Model.IUSOptions(QBIdentityManager.Instance.GetCurrentIAMUser(),
                     loadIPPTokens: false)
@@ -74,8 +74,10 @@ namespace RealmMgmtManaged.RealmCleanUp
                 httpWebRequest.Headers.Add("intuit_tid", intuit_tid);
                 httpWebRequest.Headers.Add(headers);
 
-                Stream stream = await httpWebRequest.GetRequestStreamAsync();
-                stream.Write(byteStream, 0, byteStream.Length);
+                using (Stream stream = await httpWebRequest.GetRequestStreamAsync())
+                {
+                    stream.Write(byteStream, 0, byteStream.Length);
+                }
 
                 using (WebResponse response = httpWebRequest.GetResponse())
                 {
@@ -98,7 +100,11 @@ namespace RealmMgmtManaged.RealmCleanUp
             {
                 if (we.Response != null)
                 {
-                    string result = new StreamReader(we.Response.GetResponseStream()).ReadToEnd();
+                    string result = null;
+                    using (StreamReader errorReader = new StreamReader(we.Response.GetResponseStream()))
+                    {
+                        result = errorReader.ReadToEnd();
+                    }
                     UserManagementServiceErrorBody ummsErrorResultBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(result);
 
                     if (ummsErrorResultBody != null)
@@ -212,6 +218,7 @@ namespace RealmMgmtManaged.RealmCleanUp
             catch (Exception ex)
             {
                 TraceMessage.Error("GetValueFromDCEConfig Error:" + ex.Message + ": in Reading " + key + " URL Value from DCE");
+                url = defaultValue;
             }
 
             return url;

@@ -246,6 +246,7 @@ namespace RealmMgmtManaged.UserManagement
             catch (Exception e)
             {
                 TraceMessage.Warning("RFA: Exception:" + e.Message + " in reading key:" + key);
+                value = defaultValue;
             }
             return value;
         }
