@@ -93,6 +93,7 @@ namespace RealmMgmtManaged.Tests
                 RFAHelper.triggerSource = PointOfNeed.FileOpen;
                 Assert.False(RFADCEConfig.IsShowROABackButtonEnabled());
                 Assert.Contains("after 7 days", RFADCEConfig.GetCloseMessage());
+                Assert.StartsWith("https://", RFADCEConfig.GetRFA_PREROA_URL());
             }
             using (new TestHost(Company.Replace("IsAdmin=1", "IsAdmin=0") + "[DCE:RequestForAccessWorkflow/RFA_FileOpenMyCompany]\nRFA_FOMC_NON_ADMIN_SHOW_ROA_BACK_BUTTON=1\n"))
             {

@@ -66,6 +66,8 @@ namespace RealmMgmtManaged.window
             catch (Exception ex)
             {
                 ProxyToQB.LogErrorMessage("Event=RFA,ACTION=LoadRFAWorkflow,PARAMS=SOURCE=" + rfaOptions.source.ToString() + ";Message=" + ex.Message);
+                _roaStatus = RoaStatus.Failure;
+                callBackDoneRFAPREROA();
             }
         }
 
@@ -187,7 +189,7 @@ namespace RealmMgmtManaged.window
 
                 case RFAStatus.SHOW_RFRA_REQUEST_SENT_POPUP:
                     LoadRFAPopUC();
-                    RFAHelper.RFA_STATUS = RFAStatus.RFA_SUCCESS_REQUEST_SENT;
+                    _rfaStatus = RFAStatus.RFA_SUCCESS_REQUEST_SENT;
                     ProxyToQB.LogMessage("Event=RFA,ACTION=" + RFAStatus.RFA_SUCCESS_REQUEST_SENT.ToString() + ",PARAMS=SOURCE=" + rfaOptions.source.ToString());
                     break;
 
@@ -198,7 +200,7 @@ namespace RealmMgmtManaged.window
 
                 case RFAStatus.SHOW_EDUCATION_POPUP:
                     LoadRFAPopUC();
-                    RFAHelper.RFA_STATUS = RFAStatus.RFA_SUCCESS_PART_OF_REALM;
+                    _rfaStatus = RFAStatus.RFA_SUCCESS_PART_OF_REALM;
                     ProxyToQB.LogMessage("Event=RFA,ACTION=" + RFAStatus.RFA_SUCCESS_PART_OF_REALM.ToString() + ",PARAMS=SOURCE=" + rfaOptions.source.ToString());
                     break;
 

@@ -256,6 +256,10 @@ namespace RealmMgmtManaged.window
                                     });
                                 }
                             }
+                            else
+                            {
+                                preroa_roauc.callBack(RoaStatus.SKIP);
+                            }
                             break;
                         case "PAYROLL_ACT_DD":
                             if (preroa_roauc.ShowMessageforNonAdmin)
@@ -275,6 +279,10 @@ namespace RealmMgmtManaged.window
                                         CustomMessageBox.ShowOKMsg(preroa_roauc.windowHandleForUC, crmMessage, "Sign in deferred", MessageBoxButton.OK, MessageBoxImage.Warning, fontSize, "", "0");
                                     });
                                 }
+                            }
+                            else
+                            {
+                                preroa_roauc.callBack(RoaStatus.SKIP);
                             }
                             break;
                         case "OIIADDUSER":

@@ -955,15 +955,16 @@ namespace RealmMgmtManaged.window
                     Helper.UpdateCompanyFlagToDenoteBlock(unBlocked);
                 }
                 //Write Pre-ROA to Admin CF for v2
-                if (Helper.isPreRoaV3Enabled)
+                if (Helper.isPreRoaV3Enabled && !e.Cancel)
                 {
                     //If user clicks into "X" , cancel, escape key.
                     if (bUserClosedManually == true && Helper.SourceWorkflow == "OIIFILEOPEN")
                     {
                         var remindMeLaterDays = ConfigEngine.Instance.GetValue("REALMMANAGEMENT", "PREROAV3SKIPDAYS");
                         var defaultDays = OIIREALMMGMT.GetSomeoneElseRemindMeDays();
-                        if (remindMeLaterDays != null)
-                            Int32.TryParse(remindMeLaterDays, out defaultDays);
+                        int skipDays;
+                        if (remindMeLaterDays != null && Int32.TryParse(remindMeLaterDays, out skipDays))
+                            defaultDays = skipDays;
                         if (defaultDays != 0)
                         {
                             string remindedDate = Helper.getRemindMeDate(defaultDays.ToString());
@@ -1288,9 +1289,9 @@ namespace RealmMgmtManaged.window
                 CloseAfterDefer(null, null);
 
             }
-            catch(Exception )
+            catch(Exception ex)
             {
-
+                TraceMessage.Error("cmbbox_RemindMeToLogin_SelectionChanged has thrown error" + ex.ToString());
             }
 
         }
@@ -1546,7 +1547,7 @@ namespace RealmMgmtManaged.window
                     if (days > (int)FLAGSTOSHOWREMINDMEWINDOW.NothingIsLeft)
                     {
                         string TodayDateAsString = DateTime.Today.ToString("MM/dd/yyyy");
-                        SetTheReminderDate(days.ToString(), TodayDateAsString);
+                        SetTheReminderDate(Helper.getRemindMeDate(days.ToString()), TodayDateAsString);
                     }
                     // This is taken care while closing the window because if your close the window using alt+F4 the isWindowClosing will never be equal to 1 and default will be block.
                 }

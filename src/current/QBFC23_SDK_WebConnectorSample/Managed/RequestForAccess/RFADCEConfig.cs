@@ -23,9 +23,9 @@ namespace RealmMgmtManaged.UserManagement
             /* Global Configs */
             {"RFA_ENABLED",                     "1"},
             {"RFA_MIN_SLIPSTREAM",                      "3"},
-            {"RFA_PREROA_URL",                  "http://downloads.example/oii/RFA/RFAPreROA.html"},
-            {"RFA_SUCCESS_URL",                  "http://downloads.example/oii/RFA/RFA_Success_Scaling.html"},
-            {"IIA_SUCCESS_URL",                  "http://downloads.example/oii/RFA/IIA_Success.html"},
+            {"RFA_PREROA_URL",                  "https://downloads.example/oii/RFA/RFAPreROA.html"},
+            {"RFA_SUCCESS_URL",                  "https://downloads.example/oii/RFA/RFA_Success_Scaling.html"},
+            {"IIA_SUCCESS_URL",                  "https://downloads.example/oii/RFA/IIA_Success.html"},
             {"RFA_SERVICE_ENDPOINT",            "https://invite-api.example/v1/realm/requestForAccess"},
             {"RFA_VALIDATE_SERVICE_ENDPOINT",   "https://invite-api.example/v1/realm/rfa/validate"},
             {"RFA_IMPLICIT_INVITE_SHORT_TERM_FIX", "1"},
