@@ -244,7 +244,7 @@ namespace RealmMgmtManaged.UserManagement
                 json2.companyFileUserRoles.prevSybaseRoles = sybaseUserManaged.prevSybaseRoles;
                 var data = UserManagmentHelpers.AsJSON(json2);
 
-                var encoder = new System.Text.ASCIIEncoding();
+                var encoder = new System.Text.UTF8Encoding();
                 var bytes = encoder.GetBytes(data);
 
                 string userManagementURL = UserManagmentHelpers.GetUserMgtServiceURL();
@@ -263,8 +263,10 @@ namespace RealmMgmtManaged.UserManagement
                 req.Headers.Add("intuit_tid", intuitTid);
                 req.ContentType = "application/json";
                 req.ContentLength = bytes.Length;
-                var os = req.GetRequestStream();
-                os.Write(bytes, 0, bytes.Length);
+                using (var os = req.GetRequestStream())
+                {
+                    os.Write(bytes, 0, bytes.Length);
+                }
                 
                 using (var response = req.GetResponse())
                 {
@@ -309,19 +311,29 @@ namespace RealmMgmtManaged.UserManagement
                 TraceMessage.Error(string.Format("UserManagementUtils.addUserToCurrentRealm - Error occured while adding user to current realm. Details : {0}, intuit_tid={1}", wex.Message, intuitTid));
                 if ((wex.Status == WebExceptionStatus.ProtocolError) && ((HttpWebResponse)wex.Response).StatusCode == HttpStatusCode.BadRequest)
                 {
-                    var responseStream = wex.Response.GetResponseStream();
-                    var sr = new StreamReader(responseStream);
-                    string responseJson = sr.ReadToEnd();
-                    UserManagementServiceErrorBody responseBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(responseJson);
-                    if (responseBody != null)
+                    try
                     {
-                        personaId = "";
-                        statusCode = responseBody.userManagementStatusCode;
-                        bRet = false;
+                        var responseStream = wex.Response.GetResponseStream();
+                        string responseJson;
+                        using (var sr = new StreamReader(responseStream))
+                        {
+                            responseJson = sr.ReadToEnd();
+                        }
+                        UserManagementServiceErrorBody responseBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(responseJson);
+                        if (responseBody != null)
+                        {
+                            personaId = "";
+                            statusCode = responseBody.userManagementStatusCode;
+                            bRet = false;
+                        }
+                        else
+                        {
+                            throw new Exception("Response body received from service is invalid");
+                        }
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        throw new Exception("Response body received from service is invalid");
+                        TraceMessage.Error(string.Format("UserManagementUtils.addUserToCurrentRealm - Error occured while reading the service's error response. Details : {0}, intuit_tid={1}", ex.Message, intuitTid));
                     }
                 }
                 personaId = "";

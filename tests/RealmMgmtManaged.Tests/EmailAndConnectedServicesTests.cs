@@ -51,6 +51,11 @@ namespace RealmMgmtManaged.Tests
                 {
                     Assert.Equal(EmailNotificationStatus.EXCEPTION, new EmailNotificationHelper().sendEmail("owner@example.com", "clerk@example.com", 3));
                 }
+                using (ErrorPage page = new ErrorPage(502))
+                using (new TestHost(HostFile(services, emailUrl: page.Url + "v2/realms/email")))
+                {
+                    Assert.Equal(EmailNotificationStatus.EXCEPTION, new EmailNotificationHelper().sendEmail("owner@example.com", "clerk@example.com", 3));
+                }
             }
         }
 

@@ -108,6 +108,24 @@ namespace RealmMgmtManaged.Tests
         }
 
         [Fact]
+        public void AServiceErrorThatIsNotJsonEndsInAServerError()
+        {
+            using (ErrorPage page = new ErrorPage(502))
+            using (TestServices services = new TestServices(Directory))
+            using (new TestHost(HostFile(services, "400").Replace(services.Url("/v1/realm"), page.Url + "v1/realm")))
+            {
+                string approver;
+                int statusCode;
+                RFAOptions options = Options(OfferingRole.Payroll_Manager);
+                options.setRequestedOfferingRolesForRFRA(new List<string> { "Payroll_Manager" });
+                Assert.Equal(RFAStatus.RFA_FAILURE_SERVER_ERROR, APIHelper.ValidateRealmUserAssociation(options, out statusCode));
+                Assert.Equal((int)RFAServiceStatusCode.RESULT_ERR_UNEXPECTED, statusCode);
+                Assert.Equal(RFAStatus.RFA_FAILURE_SERVER_ERROR, APIHelper.RequestForAccess(options, out approver, out statusCode));
+                Assert.Equal((int)RFAServiceStatusCode.RESULT_ERR_UNEXPECTED, statusCode);
+            }
+        }
+
+        [Fact]
         public void RecordsHowTheRFAWorkflowEnded()
         {
             using (TestServices services = new TestServices(Directory))

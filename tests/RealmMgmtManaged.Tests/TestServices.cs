@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using IntuitServicesStandIn;
 
 namespace RealmMgmtManaged.Tests
@@ -38,6 +40,42 @@ namespace RealmMgmtManaged.Tests
         {
             Services.Dispose();
             File.Delete(directoryFile);
+        }
+    }
+
+    // A web server that answers every request with one HTTP error status and a page that is not JSON, as a gateway in front of a service does.
+    internal sealed class ErrorPage : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        public readonly string Url = "http://127.0.0.1:" + TestServices.FreePort() + "/";
+
+        public ErrorPage(int status)
+        {
+            listener.Prefixes.Add(Url);
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        byte[] page = Encoding.UTF8.GetBytes("<html><body><h1>" + status + "</h1></body></html>");
+                        context.Response.StatusCode = status;
+                        context.Response.ContentType = "text/html";
+                        context.Response.OutputStream.Write(page, 0, page.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
         }
     }
 }

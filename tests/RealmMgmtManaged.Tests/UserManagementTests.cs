@@ -96,6 +96,12 @@ namespace RealmMgmtManaged.Tests
                     Assert.False(UserManagementUtils.addUserToCurrentRealm(User("new@example.com", 5), out personaId, out statusCode));
                     Assert.Equal(20, statusCode);
                 }
+                using (ErrorPage page = new ErrorPage(400))
+                using (new TestHost(HostFile(page.Url + "v1/users")))
+                {
+                    Assert.False(UserManagementUtils.addUserToCurrentRealm(User("new@example.com", 5), out personaId, out statusCode));
+                    Assert.Equal(20, statusCode);
+                }
             }
         }
     }

@@ -55,7 +55,7 @@ namespace RealmMgmtManaged.UserManagement
                 try
                 {
                     string EmailNotificationInputString = GetEmailNotificationRequestBody(userContent.ToString(), adminContent.ToString(),templateId);
-                    System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+                    System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
                     byte[] byteStream = encoding.GetBytes(EmailNotificationInputString);
 
                     HttpWebRequest req = (HttpWebRequest)WebRequest.Create(emailServiceUrl);
@@ -67,8 +67,10 @@ namespace RealmMgmtManaged.UserManagement
                     req.Headers.Add("intuit_tid", intuit_tid);
                     req.Headers.Add("Authorization", this.simpleAuthToken);
 
-                    Stream newStream = req.GetRequestStream();
-                    newStream.Write(byteStream, 0, byteStream.Length);
+                    using (Stream newStream = req.GetRequestStream())
+                    {
+                        newStream.Write(byteStream, 0, byteStream.Length);
+                    }
 
                     using (WebResponse resp = req.GetResponse())
                     {
@@ -93,8 +95,18 @@ namespace RealmMgmtManaged.UserManagement
                 {
                     if (webEx.Response != null)
                     {
-                        string responseString = new System.IO.StreamReader(webEx.Response.GetResponseStream()).ReadToEnd();
-                        UserManagementServiceErrorBody errorBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(responseString);
+                        UserManagementServiceErrorBody errorBody = null;
+                        try
+                        {
+                            using (StreamReader errorReader = new StreamReader(webEx.Response.GetResponseStream()))
+                            {
+                                errorBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(errorReader.ReadToEnd());
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            TraceMessage.Error("RealmMgmtEmailNotification::sendEmail unreadable error response for intuit_tid = " + intuit_tid + " with exception message = " + ex.Message);
+                        }
                         if (errorBody != null)
                         {
                             TraceMessage.Error("RealmMgmtEmailNotification::sendEmail WebException response for intuit_tid = " + intuit_tid
@@ -200,6 +212,7 @@ namespace RealmMgmtManaged.UserManagement
             catch (Exception ex)
             {
                 TraceMessage.Error("RealmMgmtEmailNotification::GetValueFromDCEConfig Error:" + ex.Message + ": in Reading " + key + " URL Value from DCE");
+                value = defaultValue;
             }
             return value;
         }
@@ -243,8 +256,18 @@ namespace RealmMgmtManaged.UserManagement
             {
                 if (webEx.Response != null)
                 {
-                    string responseString = new System.IO.StreamReader(webEx.Response.GetResponseStream()).ReadToEnd();
-                    UserManagementServiceErrorBody errorBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(responseString);
+                    UserManagementServiceErrorBody errorBody = null;
+                    try
+                    {
+                        using (StreamReader errorReader = new StreamReader(webEx.Response.GetResponseStream()))
+                        {
+                            errorBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(errorReader.ReadToEnd());
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        TraceMessage.Error("RealmMgmtEmailNotification::getTimeStampFromServer unreadable error response for intuit_tid = " + intuit_tid + " with exception message = " + ex.Message);
+                    }
                     if (errorBody != null)
                     {
                         TraceMessage.Error("RealmMgmtEmailNotification::getTimeStampFromServer WebException response for intuit_tid = " + intuit_tid
@@ -285,12 +308,13 @@ namespace RealmMgmtManaged.UserManagement
                 if (!val)
                 {
                     TraceMessage.Error("RealmMgmtEmailNotification::sendEmailReminder : Encryption failied for intuit_tid = " + intuit_tid);
+                    return;
                 }
 
                 try
                 {
                     string EmailNotificationInputString = GetEmailNotificationRequestBody(userContent.ToString(), adminContent.ToString(), templateId);
-                    System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+                    System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
                     byte[] byteStream = encoding.GetBytes(EmailNotificationInputString);
 
                     HttpWebRequest req = (HttpWebRequest)WebRequest.Create(emailServiceUrl);
@@ -302,8 +326,10 @@ namespace RealmMgmtManaged.UserManagement
                     req.Headers.Add("intuit_tid", intuit_tid);
                     req.Headers.Add("Authorization", this.simpleAuthToken);
 
-                    Stream newStream = await req.GetRequestStreamAsync();
-                    newStream.Write(byteStream, 0, byteStream.Length);
+                    using (Stream newStream = await req.GetRequestStreamAsync())
+                    {
+                        newStream.Write(byteStream, 0, byteStream.Length);
+                    }
 
                     using (WebResponse resp = req.GetResponse())
                     {
@@ -328,8 +354,18 @@ namespace RealmMgmtManaged.UserManagement
                 {
                     if (webEx.Response != null)
                     {
-                        string responseString = new System.IO.StreamReader(webEx.Response.GetResponseStream()).ReadToEnd();
-                        UserManagementServiceErrorBody errorBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(responseString);
+                        UserManagementServiceErrorBody errorBody = null;
+                        try
+                        {
+                            using (StreamReader errorReader = new StreamReader(webEx.Response.GetResponseStream()))
+                            {
+                                errorBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(errorReader.ReadToEnd());
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            TraceMessage.Error("RealmMgmtEmailNotification::sendEmailReminder : unreadable error response for intuit_tid = " + intuit_tid + " with exception message = " + ex.Message);
+                        }
                         if (errorBody != null)
                         {
                             TraceMessage.Error("RealmMgmtEmailNotification::sendEmailReminder : "

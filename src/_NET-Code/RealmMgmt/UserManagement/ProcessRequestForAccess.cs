@@ -102,6 +102,7 @@ namespace RealmMgmtManaged.UserManagement
                 if (HttpStatusCode.Unauthorized == responseStatus)
                 {
                     ProxyToQB.LogMessage("Re-triggering the RFA API with next call depth, intuit_tid = " + intuit_tid);
+                    webExcep.Response.Close();
                     return RequestForAccess(rfaOptions, out approverEmailId, out statusCode, (short)(callDepth + 1));
                 }
 
@@ -110,11 +111,24 @@ namespace RealmMgmtManaged.UserManagement
                 if (webExcep.Status == WebExceptionStatus.ProtocolError)
                 {
 
-                    var errBody = UserManagmentHelpers.FromJSON<RFAServiceErrorBody>(new StreamReader(webExcep.Response.GetResponseStream()).ReadToEnd());
-
-                    if (errBody == null)
+                    RFAServiceErrorBody errBody = null;
+                    try
                     {
-                        throw new Exception("UserManagement.RequestforAccess: Response body received from RFA service is invalid");
+                        using (var errorReader = new StreamReader(webExcep.Response.GetResponseStream()))
+                        {
+                            errBody = UserManagmentHelpers.FromJSON<RFAServiceErrorBody>(errorReader.ReadToEnd());
+                        }
+
+                        if (errBody == null)
+                        {
+                            throw new Exception("UserManagement.RequestforAccess: Response body received from RFA service is invalid");
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        statusCode = Convert.ToInt32(RFAServiceStatusCode.RESULT_ERR_UNEXPECTED);
+                        ProxyToQB.LogErrorMessage("UserManagement.RequestforAccess Error: Exception Message = " + e.Message + ", intuit_tid = " + intuit_tid);
+                        return RFAStatus.RFA_FAILURE_SERVER_ERROR;
                     }
 
 
@@ -254,6 +268,7 @@ namespace RealmMgmtManaged.UserManagement
             catch (Exception e)
             {
                 ProxyToQB.LogErrorMessage("UserManagement.GetValueFromDCEConfig Error:" + e.Message + ": in Reading " + key + " URL Value from DCE");
+                value = defaultValue;
 
             }
 
@@ -310,7 +325,7 @@ namespace RealmMgmtManaged.UserManagement
         internal static HttpWebRequest getHTTPRequest(string requestUrl, string requestBody)
         {
             ProxyToQB.LogMessage("API Helper - getHTTPRequest entering ...");
-            ASCIIEncoding encoding = new ASCIIEncoding();
+            UTF8Encoding encoding = new UTF8Encoding();
             byte[] data = encoding.GetBytes(requestBody);
 
             WebHeaderCollection rfaHeaders = IUSHelper.GetOAuth2Header(new IUSOptions(QBIdentityManager.Instance.GetCurrentIAMUser()) { OfferingId = OfferingID.IN_QBO });
@@ -324,7 +339,10 @@ namespace RealmMgmtManaged.UserManagement
             request.ContentType = "application/json"; 
             request.ContentLength = data.Length;
             request.Headers.Add("intuit_tid", intuit_tid);
-            request.GetRequestStream().Write(data, 0, data.Length);
+            using (Stream requestStream = request.GetRequestStream())
+            {
+                requestStream.Write(data, 0, data.Length);
+            }
             ProxyToQB.LogMessage("API Helper - getHTTPRequest end ...");
             return request;
         }
@@ -390,14 +408,28 @@ namespace RealmMgmtManaged.UserManagement
                     if (HttpStatusCode.Unauthorized == responseStatus)
                     {
                         ProxyToQB.LogMessage("Re-trirgring the Validate API post OAuthToken refresh, intuit_tid = " + intuit_tid);
+                        webExcep.Response.Close();
                         return ValidateRealmUserAssociation(rfaOptions, out statusCode, (short)(callDepth + 1));
                     }
 
-                    var errBody = UserManagmentHelpers.FromJSON<RFAServiceErrorBody>(new StreamReader(webExcep.Response.GetResponseStream()).ReadToEnd());
-
-                    if (errBody == null)
+                    RFAServiceErrorBody errBody = null;
+                    try
                     {
-                        throw new Exception("UserManagement.ValidateRealmUserAssociation: Response body received from Validate API service is invalid");
+                        using (var errorReader = new StreamReader(webExcep.Response.GetResponseStream()))
+                        {
+                            errBody = UserManagmentHelpers.FromJSON<RFAServiceErrorBody>(errorReader.ReadToEnd());
+                        }
+
+                        if (errBody == null)
+                        {
+                            throw new Exception("UserManagement.ValidateRealmUserAssociation: Response body received from Validate API service is invalid");
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        statusCode = Convert.ToInt32(RFAServiceStatusCode.RESULT_ERR_UNEXPECTED);
+                        ProxyToQB.LogErrorMessage("UserManagement.ValidateRealmUserAssociation Error: Validate API Exception Message = " + e.Message + ", intuit_tid = " + intuit_tid);
+                        return RFAStatus.RFA_FAILURE_SERVER_ERROR;
                     }
 
 

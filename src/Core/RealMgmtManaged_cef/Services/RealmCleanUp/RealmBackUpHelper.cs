@@ -100,12 +100,18 @@ namespace RealmMgmtManaged.RealmCleanUp
             {
                 if (we.Response != null)
                 {
-                    string result = null;
-                    using (StreamReader errorReader = new StreamReader(we.Response.GetResponseStream()))
+                    UserManagementServiceErrorBody ummsErrorResultBody = null;
+                    try
                     {
-                        result = errorReader.ReadToEnd();
+                        using (StreamReader errorReader = new StreamReader(we.Response.GetResponseStream()))
+                        {
+                            ummsErrorResultBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(errorReader.ReadToEnd());
+                        }
                     }
-                    UserManagementServiceErrorBody ummsErrorResultBody = UserManagmentHelpers.FromJSON<UserManagementServiceErrorBody>(result);
+                    catch (Exception ex)
+                    {
+                        TraceMessage.Error("RealmBackUp Service unreadable error response for intuit_tid = " + intuit_tid + " with exception message = " + ex.Message);
+                    }
 
                     if (ummsErrorResultBody != null)
                     { 

@@ -88,7 +88,7 @@ namespace RealmMgmtManaged.UserManagement
                     }
                 }
                 retval = getMissingRoles(rfaOptions, availableRoles, ref missingRoles);
-                ProxyToQB.LogMessage(String.Format("isRFRARequiredForAny: getMissingRoles returned {0}, Possible Missing Role Count = {1}", retval ? "true" : "false", missingRoles.offeringRoles.Count()));
+                ProxyToQB.LogMessage(String.Format("isRFRARequiredForAny: getMissingRoles returned {0}, Possible Missing Role Count = {1}", retval ? "true" : "false", missingRoles?.offeringRoles?.Count() ?? 0));
             }
             catch (Exception exc)
             {
