@@ -31,11 +31,13 @@ namespace RealmMgmtManaged.Tests
             {
                 SelectiveTargetting.InitateSelectiveTargettingRequest();
                 Stopwatch clock = Stopwatch.StartNew();
-                while (!File.Exists(Path.Combine(host.Folder, "SelectiveTargeting.txt")) && clock.ElapsedMilliseconds < 10000)
+                string values = Values();
+                while (values == ",,guid-1,,,,," && clock.ElapsedMilliseconds < 10000)
                 {
                     Thread.Sleep(50);
+                    values = Values();
                 }
-                Assert.Equal("14,1,guid-1,1,7,3,1,0", Values());
+                Assert.Equal("14,1,guid-1,1,7,3,1,0", values);
 
                 SelectiveTargetting.InitateSelectiveTargettingRequest();
                 Thread.Sleep(500);
