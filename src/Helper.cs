@@ -1197,13 +1197,13 @@ namespace RealmMgmtManaged
         {
             int remainingSkipDays = 0;
 
-            if (noOfDaysUserHasSkipped != -1)
+            if (noOfDaysUserHasSkipped != userHasSurpassedLimitedDate)
             {
                 remainingSkipDays = Int32.Parse(OIIREALMMGMT.GetTotalSkipDays(false).ToString()) - noOfDaysUserHasSkipped;
             }
             else
             {
-                remainingSkipDays = -1;
+                remainingSkipDays = userHasSurpassedLimitedDate;
             }
 
             return remainingSkipDays;

@@ -280,17 +280,17 @@ namespace RealmMgmtManaged.UserManagement
                     if (responseBody != null)
                     {
                         personaId = responseBody.personaId;
-                        statusCode = 2;
+                        statusCode = (int)UserManagementServiceStatusCode.RESULT_OK_INVITED;
 
                         if (personaId.Equals(""))
                         {
-                            statusCode = 1;
+                            statusCode = (int)UserManagementServiceStatusCode.RESULT_OK_NO_CHANGE;
                         }
                         else
                         {
                             if (responseBody.userUpdated) // userUpdated is TRUE
                             {
-                                statusCode = 3;
+                                statusCode = (int)UserManagementServiceStatusCode.RESULT_OK_UPDATED;
                             }
                         }
                         bRet = true;
@@ -307,7 +307,7 @@ namespace RealmMgmtManaged.UserManagement
                 {
                     isAuthError = true;
                 }
-                statusCode = 20;
+                statusCode = (int)UserManagementServiceStatusCode.RESULT_ERR_GENERIC;
                 TraceMessage.Error(string.Format("UserManagementUtils.addUserToCurrentRealm - Error occured while adding user to current realm. Details : {0}, intuit_tid={1}", wex.Message, intuitTid));
                 if ((wex.Status == WebExceptionStatus.ProtocolError) && ((HttpWebResponse)wex.Response).StatusCode == HttpStatusCode.BadRequest)
                 {
@@ -343,7 +343,7 @@ namespace RealmMgmtManaged.UserManagement
             {
                 personaId = "";
                 bRet = false;
-                statusCode = 20;
+                statusCode = (int)UserManagementServiceStatusCode.RESULT_ERR_GENERIC;
                 TraceMessage.Error(string.Format("UserManagementUtils.addUserToCurrentRealm - Error occured while adding user to current realm. Details : {0}, intuit_tid={1}", ex.Message, intuitTid));
             }
             return (bRet);

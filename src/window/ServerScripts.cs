@@ -67,11 +67,11 @@ namespace RealmMgmtManaged.window
                     receivedEmail = EMail.ToString();
                 }
                 int NoOfDaysUserSkipped = 0;
-                if (Helper.noOfDaysUserHasSkipped == -2)
+                if (Helper.noOfDaysUserHasSkipped == (int)PREROA_ROAUC.FLAGSTOSHOWREMINDMEWINDOW.showRemindMeWindow)
                 {
                     NoOfDaysUserSkipped = Helper.noOfDaysUserHasSkipped;
                 }
-                else if (Helper.noOfDaysUserHasSkipped >= 0)
+                else if (Helper.noOfDaysUserHasSkipped >= (int)PREROA_ROAUC.FLAGSTOSHOWREMINDMEWINDOW.NothingIsLeft)
                 {
                     NoOfDaysUserSkipped = OIIREALMMGMT.GetTotalSkipDays(false) - Helper.noOfDaysUserHasSkipped;
                 }
@@ -545,7 +545,7 @@ namespace RealmMgmtManaged.window
 
         public string GetIsUserSkipped()
         {
-            if (Helper.noOfDaysUserHasSkipped > 0 || Helper.noOfDaysUserHasSkipped == -1)
+            if (Helper.noOfDaysUserHasSkipped > (int)PREROA_ROAUC.FLAGSTOSHOWREMINDMEWINDOW.NothingIsLeft || Helper.noOfDaysUserHasSkipped == (int)PREROA_ROAUC.FLAGSTOSHOWREMINDMEWINDOW.DontRemindMeWindow)
             {
                 return "TRUE";
             }
