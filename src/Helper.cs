@@ -292,7 +292,7 @@ namespace RealmMgmtManaged
             bool bRetVal = true;
 
             FEATURESBRIDGE.WriteUserPreferencesToDB("OII_USER_FACTSDATA", Helper.GetUserFactsForTrackingString());
-            ManagedCommon.Utils.Tracing.TraceMessage.Info("OII_USER_FACTSDATA:" + Helper.GetUserFactsForTrackingString().ToString());
+            ManagedCommon.Utils.Tracing.TraceMessage.Info("OII_USER_FACTSDATA:" + Helper.GetUserFactsForTrackingString());
             Helper.sUserFactsForTracking = String.Empty;//Once we update empty the string.Then again it will be read from Persistence
 
             return bRetVal;
@@ -303,7 +303,7 @@ namespace RealmMgmtManaged
             string strRetVal = "";
 
             FEATURESBRIDGE.ReadUserDBPreferences(factName, ref strRetVal);
-            ManagedCommon.Utils.Tracing.TraceMessage.Info(factName + ":" + Helper.GetFactsForTrackingString().ToString());
+            ManagedCommon.Utils.Tracing.TraceMessage.Info(factName + ":" + Helper.GetFactsForTrackingString());
 
             return strRetVal;
         }
@@ -313,7 +313,7 @@ namespace RealmMgmtManaged
             bool bRetVal = true;
 
             NativeMethods.WritePreferencesToDB("OII_CF_FACTSDATA", Helper.GetFactsForTrackingString());
-            ManagedCommon.Utils.Tracing.TraceMessage.Info("REALM_MANAGMENT_PHASE2_OII_CF_FACTSDATA:" + Helper.GetFactsForTrackingString().ToString());
+            ManagedCommon.Utils.Tracing.TraceMessage.Info("REALM_MANAGMENT_PHASE2_OII_CF_FACTSDATA:" + Helper.GetFactsForTrackingString());
             Helper.sFactsForTracking = String.Empty;//Once we update empty the string.Then again it will be read from DB
 
             return bRetVal;
@@ -1199,7 +1199,7 @@ namespace RealmMgmtManaged
 
             if (noOfDaysUserHasSkipped != userHasSurpassedLimitedDate)
             {
-                remainingSkipDays = Int32.Parse(OIIREALMMGMT.GetTotalSkipDays(false).ToString()) - noOfDaysUserHasSkipped;
+                remainingSkipDays = OIIREALMMGMT.GetTotalSkipDays(false) - noOfDaysUserHasSkipped;
             }
             else
             {

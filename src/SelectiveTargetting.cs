@@ -74,7 +74,7 @@ namespace RealmMgmtManaged
             try
             {
                 STFileParsing stParsing = new STFileParsing();
-                cFileGuid = ProxyToQB.GetCompanyFileGuid().ToString();
+                cFileGuid = ProxyToQB.GetCompanyFileGuid();
                 if (stParsing.checkifGUIDExists(cFileGuid))
                 {
                     stParsing.readIXResponseFromFile(cFileGuid, ref showOII, ref maxSkipCnt, ref backBtnStatus, ref cfOpenFreq, ref userskipCnt, ref isCFUsage, ref isUserSkipCnt);
@@ -102,7 +102,7 @@ namespace RealmMgmtManaged
             try
             {
                 STFileParsing stParsing = new STFileParsing();
-                string companyGuid = ProxyToQB.GetCompanyFileGuid().ToString();
+                string companyGuid = ProxyToQB.GetCompanyFileGuid();
                 bool iXPCallRequired = await stParsing.isIXPCallRequired(companyGuid);
                 if (iXPCallRequired)
                 {
@@ -147,14 +147,14 @@ namespace RealmMgmtManaged
                 byte[] byteStream = encoding.GetBytes(payload);
 
                 string configuredUrl = ConfigEngine.Instance.GetValue("REALMMANAGEMENT", "SELECTIVE_TARGET_URL");
-                string companyGuid = ProxyToQB.GetCompanyFileGuid().ToString();
+                string companyGuid = ProxyToQB.GetCompanyFileGuid();
                 if (string.IsNullOrEmpty(configuredUrl))
                 {
                     url = "https://edge.experimentation.example/api/v2/assignments/experiments/10887/users/" + companyGuid;
                 }
                 else
                 {
-                    url = configuredUrl + ProxyToQB.GetCompanyFileGuid().ToString();
+                    url = configuredUrl + ProxyToQB.GetCompanyFileGuid();
                 }
 
                 var request = (HttpWebRequest)WebRequest.Create(url);

@@ -44,7 +44,7 @@ namespace RealmMgmtManaged.RealmCleanUp
                 connectedServiceUrl = GetServiceURL("USERMGMTSVC_CONNECTEDSERVICE_ENDPOINT", USERMGMTSVC_CONNECTEDSERVICE_ENDPOINT);
                 string inputUserDataString = UserManagmentHelpers.AsJSON(new InputUserData
                 {
-                    companyGUID = ProxyToQB.GetCompanyFileGuid().ToString(),
+                    companyGUID = ProxyToQB.GetCompanyFileGuid(),
                     qbVersion = ProxyToQB.GetQBMajorVersion().ToString() + ProxyToQB.GetReleaseString().ToString(),
                     realmId = realmId
                 });
@@ -115,7 +115,7 @@ namespace RealmMgmtManaged.RealmCleanUp
                 connectedServiceUrl = GetServiceURL("USERMGMTSVC_CONNECTEDSERVICE_ENDPOINT", USERMGMTSVC_CONNECTEDSERVICE_ENDPOINT);
                 string inputUserDataString = UserManagmentHelpers.AsJSON(new InputUserData
                 {
-                    companyGUID = ProxyToQB.GetCompanyFileGuid().ToString(),
+                    companyGUID = ProxyToQB.GetCompanyFileGuid(),
                     qbVersion = ProxyToQB.GetQBMajorVersion().ToString() + ProxyToQB.GetReleaseString().ToString(),
                     realmId = realmId
                 });
@@ -184,7 +184,7 @@ namespace RealmMgmtManaged.RealmCleanUp
 
                 string inputUserDataString = UserManagmentHelpers.AsJSON(new InputUserData
                 {
-                    companyGUID = ProxyToQB.GetCompanyFileGuid().ToString(),
+                    companyGUID = ProxyToQB.GetCompanyFileGuid(),
                     qbVersion = ProxyToQB.GetQBMajorVersion().ToString() + ProxyToQB.GetReleaseString().ToString(),
                     realmId = realmId
 

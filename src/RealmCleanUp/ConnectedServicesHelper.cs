@@ -48,7 +48,7 @@ namespace RealmMgmtManaged.RealmCleanUp
                 connectedServiceUrl = GetServiceURL("USERMGMTSVC_CONNECTEDSERVICE_ENDPOINT", USERMGMTSVC_CONNECTEDSERVICE_ENDPOINT);
                 string jsonData = UserManagmentHelpers.AsJSON(new InputUserData()
                 {
-                    companyGUID = GetCompanyFileGuid().ToString(),
+                    companyGUID = GetCompanyFileGuid(),
                     qbVersion = GetQBMajorVersion().ToString() + GetReleaseString().ToString(),
                     realmId = realmId
                 });
@@ -65,7 +65,7 @@ namespace RealmMgmtManaged.RealmCleanUp
                 {
                     stream.Write(byteStream, 0, byteStream.Length);
                 }
-                using (WebResponse response = (HttpWebResponse)httpWebRequest.GetResponse())
+                using (WebResponse response = httpWebRequest.GetResponse())
                 {
                     String responseValueString = null;
                     using (var reader = new System.IO.StreamReader(response.GetResponseStream()))
@@ -114,7 +114,7 @@ namespace RealmMgmtManaged.RealmCleanUp
                 connectedServiceUrl = GetServiceURL("USERMGMTSVC_CONNECTEDSERVICE_ENDPOINT", USERMGMTSVC_CONNECTEDSERVICE_ENDPOINT);
                 string jsonData = UserManagmentHelpers.AsJSON(new InputUserData()
                 {
-                    companyGUID = GetCompanyFileGuid().ToString(),
+                    companyGUID = GetCompanyFileGuid(),
                     qbVersion = GetQBMajorVersion().ToString() + GetReleaseString().ToString(),
                     realmId = realmId
                 });
@@ -186,7 +186,7 @@ namespace RealmMgmtManaged.RealmCleanUp
                 }
                 string jsonData = UserManagmentHelpers.AsJSON(new InputUserData()
                 {
-                    companyGUID = GetCompanyFileGuid().ToString(),
+                    companyGUID = GetCompanyFileGuid(),
                     qbVersion = GetQBMajorVersion().ToString() + GetReleaseString().ToString(),
                     realmId = realmId
                 });

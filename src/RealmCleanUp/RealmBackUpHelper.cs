@@ -154,7 +154,7 @@ namespace RealmMgmtManaged.RealmCleanUp
                 requestData.realmArchivedDate = Helper.ReadUserDBPreferences("OII_REALM_CLEANUP_DATE");
                 requestData.archivedCoreRealmId = Helper.ReadUserDBPreferences("RealmToBeUsedForSetupBackup");
                 requestData.archivedSyncRealmId = Helper.ReadUserDBPreferences("SysinfoNGCoreCompanyIDBackup");
-                requestData.companyGUID = GetCompanyFileGuid().ToString();
+                requestData.companyGUID = GetCompanyFileGuid();
                 requestData.realmId = GetRealmId();
                 requestData.qbVersion = GetQBMajorVersion().ToString() + GetReleaseString().ToString();
                 requeBody = UserManagmentHelpers.AsJSON(requestData);

@@ -155,7 +155,7 @@ namespace RealmMgmtManaged.UserManagement
                 emailInputData.adminContent = HttpUtility.UrlEncode(adminContent);
                 emailInputData.templateId = templateId;
 
-                emailInputData.companyGUID = ProxyToQB.GetCompanyFileGuid().ToString();
+                emailInputData.companyGUID = ProxyToQB.GetCompanyFileGuid();
                 emailInputData.realmId = ProxyToQB.GetRealmId();
                 if (Helper.GetSendEmailForResetIntuitIdRevamp() && ManagedConfigEngine.Helper.IsNullOrEmpty(emailInputData.realmId))
                 {

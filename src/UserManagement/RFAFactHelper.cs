@@ -24,7 +24,7 @@ namespace RealmMgmtManaged.UserManagement
         {
             FEATURESBRIDGE.WriteUserPreferencesToDB(sFactDataKey, GetRFAUserFactsForTrackingString());
 
-            ProxyToQB.LogMessage("RFAFactHelper" + "  : " + "WriteRFAUserFactsToDB" + " - " + sFactDataKey + "=" + GetRFAUserFactsForTrackingString().ToString());
+            ProxyToQB.LogMessage("RFAFactHelper" + "  : " + "WriteRFAUserFactsToDB" + " - " + sFactDataKey + "=" + GetRFAUserFactsForTrackingString());
         }
 
         public static String ReadRFAUserFactsDB(String sFactDataKey = "RFA_USER_FACTS_DATA")
@@ -33,7 +33,7 @@ namespace RealmMgmtManaged.UserManagement
 
             FEATURESBRIDGE.ReadUserDBPreferences(sFactDataKey, ref sRFAUserFactsForTracking);
 
-            ProxyToQB.LogMessage("RFAFactHelper" + "  : " + "WriteRFAUserFactsToDB" + " - " + sFactDataKey + "=" + GetRFAUserFactsForTrackingString().ToString());
+            ProxyToQB.LogMessage("RFAFactHelper" + "  : " + "WriteRFAUserFactsToDB" + " - " + sFactDataKey + "=" + GetRFAUserFactsForTrackingString());
 
             return sRFAUserFactsForTracking;
         }

@@ -78,7 +78,7 @@ namespace RealmMgmtManaged.UserManagement
                 var qBMetaData = new QBUserMetaData();
                 qBMetaData.QBMajorVersion = ProxyToQB.GetQBMajorVersion().ToString();
                 qBMetaData.QBMinorVersion = ProxyToQB.GetReleaseString().ToString();
-                qBMetaData.QBCompanyGuid = ProxyToQB.GetCompanyFileGuid().ToString();
+                qBMetaData.QBCompanyGuid = ProxyToQB.GetCompanyFileGuid();
                 qBMetaData.QBCompanyFileName = ProxyToQB.GetCompanyName();
                 qBMetaData.QBRealmID = ProxyToQB.GetRealmId();
                 qBMetaData.QBIsUserAdmin = ProxyToQB.IsAdminUser();

@@ -25,10 +25,6 @@ namespace RealmMgmtManaged.window
             double deviceWidth = SystemParameters.PrimaryScreenWidth;
             double deviceHeight = SystemParameters.PrimaryScreenHeight;
 
-            /* Get the window width / height */
-            double wndwWidth = this.Width;
-            double wndwHeight = this.Height;
-
             this.Left = deviceWidth / 2 - this.Width / 2;
             this.Top = deviceHeight / 2 - this.Height / 2;
 

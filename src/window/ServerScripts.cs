@@ -920,7 +920,6 @@ namespace RealmMgmtManaged.window
         }
         public void SetMyCompanyName(string companyName)
         {
-            string sCompanyName = string.Empty;
             try
             {
                 FEATURESBRIDGE.SetMyCompanyName(companyName);
