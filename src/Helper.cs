@@ -1589,12 +1589,12 @@ namespace RealmMgmtManaged
         public static int getRealmReclaimSkipDays()
         {
             int days = 0;
-            StringBuilder fbssMail = new StringBuilder();
-            NativeMethods.ReadPreferencesFromDB("OII_REALMRECLAIMSTARTDATE", fbssMail);
-            if (!String.IsNullOrEmpty(fbssMail.ToString()))
+            StringBuilder startDatePref = new StringBuilder();
+            NativeMethods.ReadPreferencesFromDB("OII_REALMRECLAIMSTARTDATE", startDatePref);
+            if (!String.IsNullOrEmpty(startDatePref.ToString()))
             {
                 DateTime lastSkipTime = DateTime.Now;
-                string strStartDate = fbssMail.ToString();
+                string strStartDate = startDatePref.ToString();
 
                 if (DateTime.TryParseExact(strStartDate, "MM-dd-yyyy",
                     System.Globalization.CultureInfo.InvariantCulture,

@@ -136,11 +136,11 @@ namespace RealmMgmtManaged
             string payload = "";
             try
             {
-                SelectiveTargettingData msindata = new SelectiveTargettingData();
-                msindata.qbdtmajorversion = ProxyToQB.GetQBMajorVersion().ToString();
-                msindata.sku = ProxyToQB.getQBSKU();
+                SelectiveTargettingData targettingData = new SelectiveTargettingData();
+                targettingData.qbdtmajorversion = ProxyToQB.GetQBMajorVersion().ToString();
+                targettingData.sku = ProxyToQB.getQBSKU();
 
-                payload = UserManagmentHelpers.AsJSON(msindata);
+                payload = UserManagmentHelpers.AsJSON(targettingData);
                 STFileParsing stparsing = new STFileParsing();
 
                 ASCIIEncoding encoding = new ASCIIEncoding();

@@ -52,8 +52,8 @@ namespace RealmMgmtManaged.RealmCleanUp
                     qbVersion = GetQBMajorVersion().ToString() + GetReleaseString().ToString(),
                     realmId = realmId
                 });
-                ASCIIEncoding utf8Enc = new ASCIIEncoding();
-                byte[] byteStream = utf8Enc.GetBytes(jsonData);
+                ASCIIEncoding encoding = new ASCIIEncoding();
+                byte[] byteStream = encoding.GetBytes(jsonData);
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(connectedServiceUrl);
                 httpWebRequest.Method = "POST";
                 httpWebRequest.Timeout = 30000;
@@ -118,8 +118,8 @@ namespace RealmMgmtManaged.RealmCleanUp
                     qbVersion = GetQBMajorVersion().ToString() + GetReleaseString().ToString(),
                     realmId = realmId
                 });
-                ASCIIEncoding utf8Enc = new ASCIIEncoding();
-                byte[] byteStream = utf8Enc.GetBytes(jsonData);
+                ASCIIEncoding encoding = new ASCIIEncoding();
+                byte[] byteStream = encoding.GetBytes(jsonData);
                 HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(connectedServiceUrl);
                 httpWebRequest.Method = "POST";
                 httpWebRequest.Timeout = 30000;
@@ -190,8 +190,8 @@ namespace RealmMgmtManaged.RealmCleanUp
                     qbVersion = GetQBMajorVersion().ToString() + GetReleaseString().ToString(),
                     realmId = realmId
                 });
-                ASCIIEncoding utf8Enc = new ASCIIEncoding();
-                byte[] byteStream = utf8Enc.GetBytes(jsonData);
+                ASCIIEncoding encoding = new ASCIIEncoding();
+                byte[] byteStream = encoding.GetBytes(jsonData);
 
                 TraceMessage.Info(string.Format("UserManagment: Function call for getConnectedServiceOfferingListforRealm() , intuit_tid={0}", offeringIntuitTID));
                 connectedServiceUrl = GetServiceURL("USERMGMTSVC_OFFERINGLIST_ENDPOINT", USERMGMTSVC_OFFERINGLIST_ENDPOINT);

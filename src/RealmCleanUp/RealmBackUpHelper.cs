@@ -143,7 +143,7 @@ namespace RealmMgmtManaged.RealmCleanUp
         /// <returns></returns>
         internal string GetRealmBackUpRequestBody()
         {
-            string requeBody = "";
+            string requestBody = "";
 
             try
             {
@@ -157,14 +157,14 @@ namespace RealmMgmtManaged.RealmCleanUp
                 requestData.companyGUID = GetCompanyFileGuid();
                 requestData.realmId = GetRealmId();
                 requestData.qbVersion = GetQBMajorVersion().ToString() + GetReleaseString().ToString();
-                requeBody = UserManagmentHelpers.AsJSON(requestData);
+                requestBody = UserManagmentHelpers.AsJSON(requestData);
             }
             catch (Exception ex)
             {
                 TraceMessage.Error("GetRealmBackUpRequestBody Error for intuit_tid = " + intuit_tid + "with Message = " + ex.Message);
             }
 
-            return requeBody;
+            return requestBody;
         }
 
         /// <summary>

@@ -76,8 +76,8 @@ namespace RealmMgmtManaged.UserManagement
                     {
                         using (StreamReader resultReader = new StreamReader(resp.GetResponseStream()))
                         {
-                            string responseReader = resultReader.ReadToEnd();
-                            if (String.CompareOrdinal(responseReader, "true") == 0)
+                            string responseString = resultReader.ReadToEnd();
+                            if (String.CompareOrdinal(responseString, "true") == 0)
                             {
                                 TraceMessage.Info("RealmMgmtEmailNotification::sendEmail API Success");
                                 return EmailNotificationStatus.SUCCESS;
@@ -185,18 +185,18 @@ namespace RealmMgmtManaged.UserManagement
 
         public string GetQBEnvUserMgmtServiceUrl(string endpoint)
         {
-            string uesrMgmtServiceUrl = "";
+            string userMgmtServiceUrl = "";
             QBEnvironment qbEnvVariables = QBEnvironment.CreateQBEnvironment();
 
             if (qbEnvVariables != null)
             {
-                uesrMgmtServiceUrl = qbEnvVariables.ReadBaseURLForKey(endpoint);
-                if (!ManagedConfigEngine.Helper.IsNullOrEmpty(uesrMgmtServiceUrl))
+                userMgmtServiceUrl = qbEnvVariables.ReadBaseURLForKey(endpoint);
+                if (!ManagedConfigEngine.Helper.IsNullOrEmpty(userMgmtServiceUrl))
                 {
                     this.simpleAuthToken = EmailNotificationHelper.SIMPLEAUTHPREPRODKEY;
                 }
             }
-            return uesrMgmtServiceUrl;
+            return userMgmtServiceUrl;
 
         }
 
@@ -233,14 +233,14 @@ namespace RealmMgmtManaged.UserManagement
 
                 using (WebResponse resp = req.GetResponse())
                 {
-                    string responseReader = "";
+                    string responseString = "";
                     using (StreamReader resultReader = new StreamReader(resp.GetResponseStream()))
                     {
-                        responseReader = resultReader.ReadToEnd();
+                        responseString = resultReader.ReadToEnd();
                         if(((HttpWebResponse)resp).StatusCode==HttpStatusCode.OK)
                         {
                             TraceMessage.Info("RealmMgmtEmailNotification::getTimeStampFromServer Success");
-                            timeStamp = responseReader;
+                            timeStamp = responseString;
                             return EmailNotificationStatus.SUCCESS;
                         }
                         else
@@ -335,8 +335,8 @@ namespace RealmMgmtManaged.UserManagement
                     {
                         using (StreamReader resultReader = new StreamReader(resp.GetResponseStream()))
                         {
-                            string responseReader = resultReader.ReadToEnd();
-                            if (String.CompareOrdinal(responseReader, "true") == 0)
+                            string responseString = resultReader.ReadToEnd();
+                            if (String.CompareOrdinal(responseString, "true") == 0)
                             {
                                 Helper.LogMessage("RealmMgmtEmailNotification::sendEmailReminder : API Success for intuit_tid = " + intuit_tid);
                                 RealmReClaim.UpdateEmailReminderToMMACount();

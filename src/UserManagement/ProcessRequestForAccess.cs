@@ -592,8 +592,8 @@ namespace RealmMgmtManaged.UserManagement
             ProxyToQB.LogMessage("Request For Access : RFA Triggered from Source : " + rfaOptions.source.ToString());
             try
             {
-                string rfaFactString=string.Empty, isAdminUserFactString = string.Empty, sybaseRoles = string.Empty;
-                RFAStatus rfaStatus = RFAHelper.PreConditionChecksToShowRFA(ref rfaFactString, ref sybaseRoles);
+                string userIUSRoles=string.Empty, isAdminUserFactString = string.Empty, sybaseRoles = string.Empty;
+                RFAStatus rfaStatus = RFAHelper.PreConditionChecksToShowRFA(ref userIUSRoles, ref sybaseRoles);
                 if (rfaStatus != RFAStatus.NONE)
                 {
                     return rfaStatus;
@@ -602,7 +602,7 @@ namespace RealmMgmtManaged.UserManagement
                 if (!ProxyToQB.IsAdminUser())
                 {
 
-                    rfaOptions.offeringRoles = RFAHelper.convertToStringToEnumAray(rfaFactString);
+                    rfaOptions.offeringRoles = RFAHelper.convertToStringToEnumAray(userIUSRoles);
                     rfaOptions.currentUserSybaseRoles = sybaseRoles;
                     RFAHelper.SybaseRolesOfCurrentUser = sybaseRoles;
                     isAdminUserFactString = "NonAdmin";

@@ -57,8 +57,8 @@ namespace RealmMgmtManaged.UserManagement
             try
             {
                 ProxyToQB.LogMessage("Request For Access : RFA Success Window Open");
-                window.RFASuccessWindow ssvw = new window.RFASuccessWindow(options);
-                ssvw.ShowDialog();
+                window.RFASuccessWindow successWindow = new window.RFASuccessWindow(options);
+                successWindow.ShowDialog();
             }
             catch (Exception e)
             {

@@ -20,14 +20,14 @@ namespace RealmMgmtManaged.UserManagement
 
             if (SybaseIUSRoleMappingHelper.getSybaseIUSMapping(ref sybaseIUSMapping, ref iusSybaseMapping))
             {
-                string sybaseRoleId = null;
+                string iusRoleName = null;
                 OfferingRole offeringRoleId = OfferingRole.UNKNOWN;
                 if (availableRoles != null)
                 {
                     foreach (string role in availableRoles)
                     {
-                        sybaseIUSMapping.TryGetValue(role, out sybaseRoleId);
-                        Enum.TryParse<OfferingRole>(sybaseRoleId, out offeringRoleId);
+                        sybaseIUSMapping.TryGetValue(role, out iusRoleName);
+                        Enum.TryParse<OfferingRole>(iusRoleName, out offeringRoleId);
                         if (availOfferingRoles.Contains(offeringRoleId))
                         {
                             retval = false;

@@ -233,16 +233,16 @@ namespace RealmMgmtManaged.UserManagement
                     throw new Exception("Realm ID not found");
                 }
 
-                var json2 = new InputUserData();
-                json2.userEmail = sybaseUserManaged.userEmail;
-                json2.userPersonaId = sybaseUserManaged.userPersonaId;
+                var inputUserData = new InputUserData();
+                inputUserData.userEmail = sybaseUserManaged.userEmail;
+                inputUserData.userPersonaId = sybaseUserManaged.userPersonaId;
                 var cur_keypairs_length = sybaseUserManaged.currentSybaseRoles.Length;
                 var prev_keypairs_length = sybaseUserManaged.prevSybaseRoles.Length;
 
-                json2.companyFileUserRoles = new CompanyFileUserRoles();
-                json2.companyFileUserRoles.currentSybaseRoles = sybaseUserManaged.currentSybaseRoles;
-                json2.companyFileUserRoles.prevSybaseRoles = sybaseUserManaged.prevSybaseRoles;
-                var data = UserManagmentHelpers.AsJSON(json2);
+                inputUserData.companyFileUserRoles = new CompanyFileUserRoles();
+                inputUserData.companyFileUserRoles.currentSybaseRoles = sybaseUserManaged.currentSybaseRoles;
+                inputUserData.companyFileUserRoles.prevSybaseRoles = sybaseUserManaged.prevSybaseRoles;
+                var data = UserManagmentHelpers.AsJSON(inputUserData);
 
                 var encoder = new System.Text.UTF8Encoding();
                 var bytes = encoder.GetBytes(data);

@@ -885,27 +885,27 @@ namespace RealmMgmtManaged.window
                 if (bIdentityManagerExists == false && bUserClosedManually == true && closeWithoutWarning == false)
                 {
                     //QBISTRING: Text shown when user clicks into the "x" , cancel, escape key.
-                    var ContinueFromCow = "";
+                    var closeConfirmationMessage = "";
                     if (Helper.SourceWorkflow == "MyCompany" || Helper.SourceWorkflow == "OIIFILEOPEN")
                     {
-                        ContinueFromCow = "\nAre you sure you want to cancel signing in to your Intuit account?";
+                        closeConfirmationMessage = "\nAre you sure you want to cancel signing in to your Intuit account?";
                     }
                     else if (Helper.SourceWorkflow == "CRM")
                     {
-                        ContinueFromCow = "\nAre you sure you want to cancel signing in to your Intuit account?";
+                        closeConfirmationMessage = "\nAre you sure you want to cancel signing in to your Intuit account?";
                     }
                     else if (Helper.SourceWorkflow == "PAYROLL_ACT_DD" || Helper.SourceWorkflow == "AppShell : PayrollMoneyMovementV2Plugin")
                     {
-                        ContinueFromCow = "\nTo begin activation, you’ll need to sign in to your Intuit account";
+                        closeConfirmationMessage = "\nTo begin activation, you’ll need to sign in to your Intuit account";
                     }
                     else
                     {
-                        ContinueFromCow = "Are you sure you want to cancel signing in to your Intuit account? \nClicking Cancel will cancel adding user to the company. To assign user roles and permission you'll need to sign in to your Intuit account";
+                        closeConfirmationMessage = "Are you sure you want to cancel signing in to your Intuit account? \nClicking Cancel will cancel adding user to the company. To assign user roles and permission you'll need to sign in to your Intuit account";
                     }
                     
                     if (ShowMessageforCancel)
                     {
-                        if (CustomMessageBox.ShowYesNo(windowHandleForUC, ContinueFromCow, MessageBoxTitle,
+                        if (CustomMessageBox.ShowYesNo(windowHandleForUC, closeConfirmationMessage, MessageBoxTitle,
                              "Continue to Sign in", "Cancel", MessageBoxImage.Exclamation, 14) == MessageBoxResult.Yes)
                         {
                             e.Cancel = true;
@@ -981,17 +981,17 @@ namespace RealmMgmtManaged.window
                     Helper.UpdateFactsForTracking(Helper.OIIFactsFields.OII_FACTS_OII_BACK_BUTTON_HARD_BLOCKED_WINDOW_CLOSE, "");
                     Helper.WriteFactsToDB();
                 }
-                string IsAddUserROAShown = blocked;
+                string nonAdminFlowCompleted = blocked;
                 //IAMNOTADMIN
                 if (CurrWindow == CurrentWindow.EMAILREMINDER_WINDOW)
                 {
-                    IsAddUserROAShown = blocked;
+                    nonAdminFlowCompleted = blocked;
                     if (isNonAdminCloseButtonFlowEnabled && Helper.SourceWorkflow == "OIIFILEOPEN" && isMailSentAtFileOpen == false)
                     {
                         currentCloseButtonCount++;
                         OIIREALMMGMT.SetNonAdminCloseButtonCount(currentCloseButtonCount);
                     }
-                    Helper.UpdateUserFactsForTracking(Helper.OIIUserFactsFields.OII_FACTS_IAMNOTADMIN_FLOWCOMPLETED, IsAddUserROAShown);
+                    Helper.UpdateUserFactsForTracking(Helper.OIIUserFactsFields.OII_FACTS_IAMNOTADMIN_FLOWCOMPLETED, nonAdminFlowCompleted);
                     Helper.WriteUserFactsToDB();
                     LogMessage(CURRENT_TRACKING_WINDOW + "IAMNOTADMIN: Customer Closing Window at Email Reminder screen");
                 }
@@ -999,8 +999,8 @@ namespace RealmMgmtManaged.window
 
                 if (CurrWindow == CurrentWindow.EMAILSTATUS_WINDOW)
                 {
-                    IsAddUserROAShown = "2";
-                    Helper.UpdateUserFactsForTracking(Helper.OIIUserFactsFields.OII_FACTS_IAMNOTADMIN_FLOWCOMPLETED, IsAddUserROAShown);
+                    nonAdminFlowCompleted = "2";
+                    Helper.UpdateUserFactsForTracking(Helper.OIIUserFactsFields.OII_FACTS_IAMNOTADMIN_FLOWCOMPLETED, nonAdminFlowCompleted);
                     Helper.WriteUserFactsToDB();
                     LogMessage(CURRENT_TRACKING_WINDOW + "IAMNOTADMIN: Customer Closing Window at Email Status screen");
                 }
@@ -1104,14 +1104,14 @@ namespace RealmMgmtManaged.window
                 }
                 string loginSkippedbyUserValue = loginDeferredFor.ToString();
                 int noOfDaysLeftAfterUserSkips = Helper.getAdminRemainingDaysforSkip();
-                int time = 14;
+                int fontSize = 14;
                 if (Helper.noOfDaysUserHasSkipped == (int)FLAGSTOSHOWREMINDMEWINDOW.showRemindMeWindow)
                 {
                     //QBISTRING: Message shown when user Clicks on Remind me Later By default i.e when the previously skipped days is not greater than 7 days
                     string message = Helper.returnDisplayMessageforAdmin(Int32.Parse(loginSkippedbyUserValue));
                     if (windowHandleForUC != null)
                         CustomMessageBox.ShowOK(windowHandleForUC, message, "Sign in reminder", MessageBoxButton.OK,
-                        MessageBoxImage.Exclamation, time, loginSkippedbyUserValue, "");
+                        MessageBoxImage.Exclamation, fontSize, loginSkippedbyUserValue, "");
                 }
                 else
                 {
@@ -1122,12 +1122,12 @@ namespace RealmMgmtManaged.window
                         if (Helper.isPreRoaV3Enabled)
                         {
                             CustomMessageBox.ShowOK(windowHandleForUC, message, "Intuit Account", MessageBoxButton.OK,
-                                MessageBoxImage.Exclamation, time, loginSkippedbyUserValue, noOfDaysLeftAfterUserSkips.ToString());
+                                MessageBoxImage.Exclamation, fontSize, loginSkippedbyUserValue, noOfDaysLeftAfterUserSkips.ToString());
                         }
                         else
                         {
                             CustomMessageBox.ShowOK(windowHandleForUC, message, "Sign in reminder", MessageBoxButton.OK,
-                                MessageBoxImage.Exclamation, time, loginSkippedbyUserValue, noOfDaysLeftAfterUserSkips.ToString());
+                                MessageBoxImage.Exclamation, fontSize, loginSkippedbyUserValue, noOfDaysLeftAfterUserSkips.ToString());
                         }
                     }
                 }
@@ -1226,8 +1226,8 @@ namespace RealmMgmtManaged.window
                 if (e != null)
                 {
 
-                    SetUp.Utils.Helper.RemindMeToLogin T = (SetUp.Utils.Helper.RemindMeToLogin)e.AddedItems[0];
-                    if (T.Value == (int)FLAGSTOSHOWREMINDMEWINDOW.DontRemindMeWindow)
+                    SetUp.Utils.Helper.RemindMeToLogin selectedOption = (SetUp.Utils.Helper.RemindMeToLogin)e.AddedItems[0];
+                    if (selectedOption.Value == (int)FLAGSTOSHOWREMINDMEWINDOW.DontRemindMeWindow)
                         return;
                 }
                 else
@@ -1244,14 +1244,14 @@ namespace RealmMgmtManaged.window
                 bool bIsRealmMgmtGlobalSwitch = SetUp.Utils.Helper.isRealmManagmentGlobalSwitchOn();
                 if (loginDeferredFor > (int)FLAGSTOSHOWREMINDMEWINDOW.NothingIsLeft && bIsRealmMgmtGlobalSwitch)
                 {
-                    int time = 14;
+                    int fontSize = 14;
                     if (Helper.noOfDaysUserHasSkipped == (int)FLAGSTOSHOWREMINDMEWINDOW.showRemindMeWindow)
                     {
                         //QBISTRING: Message shown when user Clicks on Remind me Later By default i.e when the previously skipped days is not greater than 7 days
                         string message = Helper.returnDisplayMessageforAdmin(Int32.Parse(loginSkippedbyUserValue));
                         if (windowHandleForUC != null)
                             CustomMessageBox.ShowOK(windowHandleForUC, message, "Sign in reminder", MessageBoxButton.OK,
-                        MessageBoxImage.Exclamation, time, loginSkippedbyUserValue, "");
+                        MessageBoxImage.Exclamation, fontSize, loginSkippedbyUserValue, "");
                     }
                     else
                     {
@@ -1259,7 +1259,7 @@ namespace RealmMgmtManaged.window
                         string message = Helper.returnDisplayMessageforAdmin(Int32.Parse(loginSkippedbyUserValue), noOfDaysLeftAfterUserSkips);
                         if (windowHandleForUC != null)
                             CustomMessageBox.ShowOK(windowHandleForUC, message, "Sign in reminder", MessageBoxButton.OK,
-                            MessageBoxImage.Exclamation, time, loginSkippedbyUserValue, noOfDaysLeftAfterUserSkips.ToString());
+                            MessageBoxImage.Exclamation, fontSize, loginSkippedbyUserValue, noOfDaysLeftAfterUserSkips.ToString());
                     }
 
                 }

@@ -259,14 +259,14 @@ namespace RealmMgmtManaged.window
         {
             bool result = false;
             _userType = "";
-            string msg = "";
+            string userIUSRoles = "";
             string sSybaseRolesOfCurrentUser = "";
 
-            rfaOptions.rfaStatus = RFAHelper.PreConditionChecksToShowRFA(ref msg, ref sSybaseRolesOfCurrentUser);
+            rfaOptions.rfaStatus = RFAHelper.PreConditionChecksToShowRFA(ref userIUSRoles, ref sSybaseRolesOfCurrentUser);
 
             if (!ProxyToQB.IsAdminUser())
             {
-                rfaOptions.offeringRoles = RFAHelper.convertToStringToEnumAray(msg);
+                rfaOptions.offeringRoles = RFAHelper.convertToStringToEnumAray(userIUSRoles);
                 rfaOptions.currentUserSybaseRoles = sSybaseRolesOfCurrentUser;
                 RFAHelper.SybaseRolesOfCurrentUser = sSybaseRolesOfCurrentUser;
                 _userType = "NonAdmin";
